@@ -1,0 +1,91 @@
+using System;
+using Jalvefen.SlickSchedule.Common.Logging;
+using System.Windows;
+using System.Threading;
+
+namespace Jalvefen.Outlook.Modules.Radar.Timers
+{
+    /// <summary>
+    /// One-shot timer; a version counter keeps a callback that is already queued from firing after
+    /// Cancel or a restart.
+    /// </summary>
+    public class RadarTimer : ITimer
+    {
+        private Object syncRoot = new Object();
+        private Timer m_timer;
+        private int version = 0;
+
+        public void Cancel()
+        {
+            lock (syncRoot)
+            {
+                // Invalidate the timer
+                Interlocked.Increment(ref this.version);
+
+                if (m_timer != null)
+                {
+                    m_timer.Dispose();
+                    m_timer = null;
+                }
+            }
+        }
+
+        private void OnTimerExpired(Object userData)
+        {
+            lock (syncRoot)
+            {
+
+                // Ensure that this timer is valid (it has not been canceled).
+                TimerTickUserData ttud = userData as TimerTickUserData;
+                // A callback whose version is older than the current counter belongs to a
+                // cancelled or replaced timer, so it is ignored.
+                if (ttud != null && ttud.Version == this.version)
+                {
+                    // The timer has expired. Call the trigger action.
+                    ttud.TriggerAction?.Invoke();
+                }
+            }
+        }
+
+        public void Start(TimeSpan duration, Action triggerAction)
+        {
+            // Checked before taking the lock; after the timer fires m_timer stays set, so Cancel
+            // must be called before every new Start.
+            if (m_timer != null)
+                throw new InvalidOperationException("Timer must be Cancelled before being restarted");
+
+            lock (syncRoot)
+            {
+                // Invalidate any pending timers by incrementing the
+                // version counter.
+                Interlocked.Increment(ref this.version);
+
+                TimerTickUserData ticktud = new TimerTickUserData();
+                ticktud.Version = version;
+                ticktud.TriggerAction = triggerAction;
+
+                // The cast to int overflows for durations longer than about 24.8 days;
+                // Timeout.Infinite as the period makes the timer fire only once.
+                m_timer = new Timer(OnTimerExpired, ticktud, (int)duration.TotalMilliseconds, Timeout.Infinite);
+            }
+        }
+
+        private class TimerTickUserData
+        {
+            int m_iVersion;
+            Action m_triggerAction;
+
+            public int Version
+            {
+                get { return m_iVersion; }
+                set { m_iVersion = value; }
+            }
+
+            public Action TriggerAction
+            {
+                get { return m_triggerAction; }
+                set { m_triggerAction = value; }
+            }
+        }
+    }
+}
