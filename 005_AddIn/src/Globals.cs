@@ -11,7 +11,7 @@ internal sealed class Globals
 
     private static Microsoft.Office.Tools.Outlook.Factory _factory;
 
-    private static RibbonProvider _ribbons;
+    private static OutlookRibbonCollection _ribbons;
 
     private static FormRegionCollection _formRegions;
 
@@ -57,13 +57,13 @@ internal sealed class Globals
         }
     }
 
-    internal static RibbonProvider RibbonProvider
+    internal static OutlookRibbonCollection RibbonProvider
     {
         get
         {
             if ((Globals._ribbons == null))
             {
-                Globals._ribbons = new RibbonProvider(Globals._factory.GetRibbonFactory());
+                Globals._ribbons = new OutlookRibbonCollection(Globals._factory.GetRibbonFactory());
             }
             return Globals._ribbons;
         }

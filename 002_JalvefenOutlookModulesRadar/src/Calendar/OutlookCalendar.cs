@@ -33,6 +33,24 @@ namespace Jalvefen.Outlook.Modules.Radar.Calendar
 
         public MAPIFolder MAPIFolder { get { return _mapiFolder; } }
 
+        public OutlookCalendar(MAPIFolder folder, ILoggingService loggingService)
+        {
+            if (folder == null) throw new ArgumentNullException(nameof(folder));
+            if (loggingService == null) throw new ArgumentNullException(nameof(loggingService));
+
+            _mapiFolder = folder;
+            _logger = loggingService.GetLogger(nameof(OutlookCalendar));
+            _name = folder.Name;
+            _appointments = new SortedSet<OutlookAppointment>(new RadarAppointmentComparer());
+            _appointmentsLock = new object();
+
+            // The Items object is kept in a field, so its events stay hooked.
+            _items = folder.Items;
+            _items.ItemAdd += OnCalendarItemAdd;
+            _items.ItemChange += OnCalendarItemChanged;
+            _items.ItemRemove += OnCalendarItemRemove;
+        }
+
         public string Name { get { return _name; } set { _name = value; } }
 
         /// <summary>

@@ -18,7 +18,7 @@ namespace Jalvefen.SlickSchedule.AddIn
         public ThisAddIn(Microsoft.Office.Tools.Outlook.Factory factory, System.IServiceProvider serviceProvider)
             : base(factory, serviceProvider, "AddIn", "ThisAddIn")
         {
-            Globals.Factory = factory;
+            Globals.OutlookFactory = factory;
         }
         
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
@@ -128,7 +128,7 @@ namespace Jalvefen.SlickSchedule.AddIn
         [System.Diagnostics.DebuggerNonUserCode]
         private void InitializeControls()
         {
-            this.taskPanes = ((Microsoft.Office.Tools.Factory)(Globals.Factory)).CreateCustomTaskPaneCollection(null, null, "CustomTaskPanes", "CustomTaskPanes", this);
+            this.taskPanes = ((Microsoft.Office.Tools.Factory)(Globals.OutlookFactory)).CreateCustomTaskPaneCollection(null, null, "CustomTaskPanes", "CustomTaskPanes", this);
         }
         
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]

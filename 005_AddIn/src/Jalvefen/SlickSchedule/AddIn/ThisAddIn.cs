@@ -15,6 +15,7 @@ using Jalvefen.SlickSchedule.Common.Logging;
 using Jalvefen.SlickSchedule.Common.UIHost;
 using Jalvefen.SlickSchedule.Common.Interop;
 using Jalvefen.SlickSchedule.Common.Events;
+using Jalvefen.SlickSchedule.Common.Views;
 
 namespace Jalvefen.SlickSchedule.AddIn
 {
@@ -52,6 +53,19 @@ namespace Jalvefen.SlickSchedule.AddIn
             bootstrapper.Run();
 
             return bootstrapper.Container.Resolve<Common.Outlook.Ribbon.IRibbonService>().GetExtensibilityObject();
+        }
+
+        private void ThisAddIn_Startup(object sender, System.EventArgs e)
+        {
+            viewFactory = bootstrapper.Container.Resolve<IViewFactory>();
+            eventAggregator = bootstrapper.Container.Resolve<IEventAggregator>();
+            logger = bootstrapper.Container.Resolve<ILoggingService>().GetLogger("ThisAddIn");
+
+            bootstrapper.Container.Resolve<Common.Outlook.IOutlookAdapter>().Initialize(outlookApplication);
+            outlookApplication.OptionsPagesAdd += outlookPropertyPages_Loaded;
+            ((Outlook.ApplicationEvents_11_Event)outlookApplication).Quit += OnApplicationQuit;
+
+            bootstrapper.Container.Resolve<Common.Updates.IUpdateService>().CheckForUpdatesAsync(TimeSpan.FromSeconds(10));
         }
 
         private void ThisAddIn_Shutdown(object sender, System.EventArgs e)

@@ -6,7 +6,6 @@
  */
 using Jalvefen.SlickSchedule.Common.Logging;
 using Jalvefen.SlickSchedule.Common.Platform;
-using Jalvefen.SlickSchedule.Common.Resources;
 using Jalvefen.SlickSchedule.Common.Runtime;
 using Jalvefen.SlickSchedule.Common.User;
 using log4net;

@@ -4,7 +4,6 @@
  */
 using System;
 using Jalvefen.SlickSchedule.Common.User;
-using Jalvefen.SlickSchedule.Common.Resources;
 using System.IO;
 using Microsoft.Win32;
 

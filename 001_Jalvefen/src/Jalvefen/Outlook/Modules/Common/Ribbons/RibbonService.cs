@@ -81,6 +81,32 @@ namespace Jalvefen.Outlook.Modules.Common.Ribbons
 
 
 
+    /// <summary>
+    /// Gives the application once the add-in starts; its windows are hooked then.
+    /// </summary>
+    IOutlookAdapter mrOutlookAdapter;
+
+    /// <summary>
+    /// Every explorer, open now or later, and every inspector's close refresh the ribbons.
+    /// </summary>
+    void sAdapter_Initialized(object sender, OutlookInitializedEventArgs e)
+    {
+      var application = mrOutlookAdapter.Application;
+      application.Explorers.NewExplorer += sAdapter_NewExplorer;
+      foreach (Explorer explorer in application.Explorers)
+      {
+        AttachExplorer(explorer);
+      }
+      application.Inspectors.NewInspector += inspector =>
+        ((InspectorEvents_10_Event)inspector).Close += () => sAdapter_Close(inspector);
+    }
+
+    void AttachExplorer(Explorer explorer)
+    {
+      ((ExplorerEvents_10_Event)explorer).Close += sExplorer_Close;
+      ((ExplorerEvents_10_Event)explorer).InlineResponse += item => sAdapter_InlineResponse(item as Inspector);
+    }
+
     void sExplorer_Close()
     {
       RefreshAllRibbons();
@@ -679,7 +705,18 @@ namespace Jalvefen.Outlook.Modules.Common.Ribbons
 
     public string RibbonCallback_getContent(IRibbonControl control)
     {
-      return PassThroughCallback<string>("getContent", control);
+      var content = PassThroughCallback<string>("getContent", control);
+      RibbonDelegateRoutes routes;
+      if (string.IsNullOrEmpty(content) || !mrCallRoutes.TryGetValue(GetControlKey(control.Tag), out routes))
+      {
+        return content;
+      }
+
+      // The host calls the callbacks of dynamic content on this service too, so they are
+      // rerouted to the provider like those of the provider's ribbon XML.
+      var contentDoc = XDocument.Parse(content);
+      ReconcileRibbonProvider(routes.RibbonProvider, contentDoc);
+      return contentDoc.ToString(SaveOptions.DisableFormatting);
     }
 
 

@@ -57,6 +57,37 @@ namespace Jalvefen.Outlook.Modules.Common.VSTO
 			}
 		}
 
+		/// <summary>
+		/// The collections are watched for new windows; a window is kept until it closes.
+		/// </summary>
+		private void WatchOutlookObject(object obj)
+		{
+			var inspectors = obj as Outlook.Inspectors;
+			if (inspectors != null)
+			{
+				inspectors.NewInspector += OnInspectorOpen;
+				AddOutlookObject(inspectors);
+			}
+			var explorers = obj as Outlook.Explorers;
+			if (explorers != null)
+			{
+				explorers.NewExplorer += OnExplorerOpen;
+				AddOutlookObject(explorers);
+			}
+			var explorer = obj as Outlook.Explorer;
+			if (explorer != null)
+			{
+				((Outlook.ExplorerEvents_10_Event)explorer).Close += () => RemoveOutlookObject(explorer);
+				AddOutlookObject(explorer);
+			}
+			var inspector = obj as Outlook.Inspector;
+			if (inspector != null)
+			{
+				((Outlook.InspectorEvents_10_Event)inspector).Close += () => RemoveOutlookObject(inspector);
+				AddOutlookObject(inspector);
+			}
+		}
+
 		private void OnExplorerOpen(Outlook.Explorer explorer)
 		{
 			WatchOutlookObject(explorer);

@@ -1,0 +1,7 @@
+namespace Jalvefen.SlickSchedule.Common.Logging
+{
+	public interface ILoggingService
+	{
+		ILogger GetLogger(string name);
+	}
+}

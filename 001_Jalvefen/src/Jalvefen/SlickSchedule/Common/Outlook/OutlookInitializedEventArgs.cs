@@ -1,0 +1,8 @@
+using System;
+
+namespace Jalvefen.SlickSchedule.Common.Outlook
+{
+	public class OutlookInitializedEventArgs : EventArgs
+	{
+	}
+}

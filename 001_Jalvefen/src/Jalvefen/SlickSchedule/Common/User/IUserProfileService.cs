@@ -1,0 +1,7 @@
+namespace Jalvefen.SlickSchedule.Common.User
+{
+	public interface IUserProfileService
+	{
+		string HomeFolder { get; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace Jalvefen.SlickSchedule.Common.ViewModels
+{
+	public interface IViewModelFactory
+	{
+		IViewModel<T> CreateViewModel<T>(T model);
+	}
+}
