@@ -9,6 +9,7 @@ using Jalvefen.Outlook.Modules.Radar.ViewModels;
 using Jalvefen.Outlook.Modules.Radar.Views;
 using Jalvefen.Outlook.Modules.Radar.Models;
 using Jalvefen.SlickSchedule.Common.Views;
+using Jalvefen.SlickSchedule.Common.ViewModels;
 using Jalvefen.Outlook.Modules.Radar.Rules;
 using Jalvefen.Outlook.Modules.Radar.Service;
 using Jalvefen.Outlook.Modules.Radar.Ribbons;

@@ -146,6 +146,7 @@ namespace Jalvefen.Outlook.Modules.Radar.ViewModels
         }
 
         private IViewModelFactory m_factory;
+        private DesignRuleModel m_Model;
         private ObservableCollection<IViewModel<DesignTriggerModel>> m_Triggers = new ObservableCollection<IViewModel<DesignTriggerModel>>();
 
         private DelegateCommand m_AddTriggerCommand;

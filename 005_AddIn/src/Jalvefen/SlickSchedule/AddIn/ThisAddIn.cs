@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.Linq;
 using Microsoft.Office.Tools.Outlook;
 using Microsoft.Office.Core;
-using Outlook = Microsoft.Office.Interop.Outlook;
 using Microsoft.Practices.Unity;
 using Prism;
 using Prism.Unity;
@@ -19,6 +18,8 @@ using Jalvefen.SlickSchedule.Common.Views;
 
 namespace Jalvefen.SlickSchedule.AddIn
 {
+    using Outlook = Microsoft.Office.Interop.Outlook;
+
     /// <summary>
     /// Implementation of the Add-In class, our entry point
     /// into the plugin.

@@ -16,6 +16,7 @@ using log4net.Filter;
 using log4net.Layout;
 using System;
 using System.IO;
+using ILogger = Jalvefen.SlickSchedule.Common.Logging.ILogger;
 
 namespace Jalvefen.SlickSchedule.AddIn.Logging
 {
