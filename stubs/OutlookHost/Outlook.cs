@@ -302,11 +302,13 @@ namespace OutlookHost
     public string Subject { get; set; }
     public string Body { get; set; }
     public string Location { get; set; }
+    /// <summary>Moving the start keeps the length, as in Outlook.</summary>
     public DateTime Start { get; set; }
-    public DateTime End => Start.AddMinutes(Duration);
+    private TimeSpan length;
+    public DateTime End { get => Start + length; set => length = value - Start; }
     public DateTime StartUTC => Start.ToUniversalTime();
     public DateTime EndUTC => End.ToUniversalTime();
-    public int Duration { get; set; }
+    public int Duration { get => (int)length.TotalMinutes; set => length = TimeSpan.FromMinutes(value); }
     public bool IsRecurring => false;
     public string GlobalAppointmentID { get; }
     public UserProperties UserProperties { get; } = new HostList();
