@@ -15,19 +15,21 @@ using Xunit;
 
 namespace SlickSchedule.Tests
 {
+    /// <summary>Stands in for ThisAddIn's dialogs: records what the add-in asks to show.</summary>
+    internal class RecordingUIHost : IUIHost
+    {
+        public Form Shown;
+        public string ShownView;
+        public Version ApplicationVersion => new Version(2, 0, 0);
+        public DialogResult ShowDialog(Form winForm) { Shown = winForm; return DialogResult.Cancel; }
+        public bool? ShowModelModal(string viewLabel, object model) => null;
+        public bool? ShowViewModal(string viewName, object ownerViewModel) { ShownView = viewName; return null; }
+    }
+
     // Mono keeps the user settings under XDG_DATA_HOME too, which the logging test moves.
     [Collection("XDG_DATA_HOME")]
     public class UpdateServiceTests : IDisposable
     {
-        private class RecordingUIHost : IUIHost
-        {
-            public Form Shown;
-            public Version ApplicationVersion => new Version(2, 0, 0);
-            public DialogResult ShowDialog(Form winForm) { Shown = winForm; return DialogResult.Cancel; }
-            public bool? ShowModelModal(string viewLabel, object model) => null;
-            public bool? ShowViewModal(string viewName, object ownerViewModel) => null;
-        }
-
         private readonly SlickScheduleSettings saved = new SlickScheduleSettings();
         private readonly string savedUrl;
         private readonly RecordingUIHost host = new RecordingUIHost();

@@ -6,8 +6,10 @@ using System.Xml.Linq;
 using Jalvefen.Outlook.Modules.Common;
 using Jalvefen.Outlook.Modules.Radar.Calendar;
 using Jalvefen.Outlook.Modules.Radar.Displays;
+using Jalvefen.Outlook.Modules.Radar.Ribbons;
 using Jalvefen.Outlook.Modules.Radar.Rules;
 using Jalvefen.Outlook.Modules.Radar.Service;
+using Jalvefen.Outlook.Modules.Radar.Views;
 using Jalvefen.Outlook.Radar.BlinkOne;
 using Jalvefen.Outlook.Radar.BlinkOne.Hardware;
 using Jalvefen.Outlook.Radar.Common.Display;
@@ -18,8 +20,10 @@ using Jalvefen.SlickSchedule.AddIn.User;
 using Jalvefen.SlickSchedule.Common.Events;
 using Jalvefen.SlickSchedule.Common.Logging;
 using Jalvefen.SlickSchedule.Common.Outlook;
+using Jalvefen.SlickSchedule.Common.Outlook.Ribbon;
 using Jalvefen.SlickSchedule.Common.Platform;
 using Jalvefen.SlickSchedule.Common.Runtime;
+using Jalvefen.SlickSchedule.Common.UIHost;
 using Jalvefen.SlickSchedule.Common.User;
 using Microsoft.Practices.Unity;
 using OutlookHost;
@@ -131,6 +135,24 @@ namespace SlickSchedule.Tests
                 Thread.Sleep(100);
             }
             Assert.Equal("review", repository.GetRules(true).Single().MatchText);
+        }
+
+        [Theory]
+        [InlineData(Light, true)]
+        [InlineData("", false)]
+        public void ConfigureRadarButtonOpensTheConfigurationAndIsDisabledForADetachedDisplay(string lights, bool enabled)
+        {
+            Environment.SetEnvironmentVariable("BLINK1_DEVICES", lights);
+            WriteRules(Rule("review", "Subject", "Contains", "00:00:02", "red"));
+            var host = new RecordingUIHost();
+            container.RegisterInstance<IUIHost>(host);
+            container.Resolve<IOutlookAdapter>().Initialize(new OutlookApplication("me@example.com"));
+            container.Resolve<RadarRibbonProvider>();
+            var ribbon = new RibbonHost(container.Resolve<IRibbonService>());
+
+            Assert.Equal(enabled, ribbon.Call("Microsoft.Outlook.Explorer", "ConfigureRadarButton", "getEnabled", null));
+            ribbon.Call("Microsoft.Outlook.Explorer", "ConfigureRadarButton", "onAction", null);
+            Assert.Equal(RadarViews.ConfigurationView, host.ShownView);
         }
     }
 }
