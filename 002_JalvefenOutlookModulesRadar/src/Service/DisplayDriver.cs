@@ -331,7 +331,9 @@ namespace Jalvefen.Outlook.Modules.Radar.Service
               Result:  
                       /-\/-\/-\
           */
+          // The piece after the new block keeps the existing block's rule.
           var split = new DisplayScheduleBlock();
+          split.Rule = targetList[i].Rule;
           split.StartUTC = blockToMerge.EndUTC;
           split.EndUTC = targetList[i].EndUTC;
           targetList[i].EndUTC = blockToMerge.StartUTC;

@@ -1,0 +1,222 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using Jalvefen.Outlook.Modules.Common;
+using Jalvefen.Outlook.Modules.Radar.Calendar;
+using Jalvefen.Outlook.Modules.Radar.Displays;
+using Jalvefen.Outlook.Modules.Radar.Models;
+using Jalvefen.Outlook.Modules.Radar.Rules;
+using Jalvefen.Outlook.Modules.Radar.Service;
+using Jalvefen.Outlook.Modules.Radar.ViewModels;
+using Jalvefen.Outlook.Radar.BlinkOne;
+using Jalvefen.Outlook.Radar.BlinkOne.Hardware;
+using Jalvefen.Outlook.Radar.BlinkOne.ViewModels;
+using Jalvefen.Outlook.Radar.Common.Display;
+using Jalvefen.Outlook.Radar.Common.Service;
+using Jalvefen.SlickSchedule.AddIn.Diagnostics;
+using Jalvefen.SlickSchedule.AddIn.Logging;
+using Jalvefen.SlickSchedule.Common.Logging;
+using Jalvefen.SlickSchedule.Common.Outlook;
+using Jalvefen.SlickSchedule.Common.Platform;
+using Jalvefen.SlickSchedule.Common.Runtime;
+using Jalvefen.SlickSchedule.Common.UIHost;
+using Jalvefen.SlickSchedule.Common.User;
+using Jalvefen.SlickSchedule.Common.ViewModels;
+using Microsoft.Practices.Unity;
+using OutlookHost;
+using Prism.Events;
+using Xunit;
+
+namespace SlickSchedule.Tests
+{
+    /// <summary>
+    /// The radar configuration objects as the bootstrapper and RadarModule register them (less the
+    /// WPF views), with one blink(1) light attached and the profile home in a temp folder.
+    /// </summary>
+    public class RadarConfigurationTests : IDisposable
+    {
+        private const string Light = "light-1";
+        private readonly string home = Path.Combine(Path.GetTempPath(), "radar-tests-" + Guid.NewGuid().ToString("N"));
+        private readonly UnityContainer container = new UnityContainer();
+
+        private string RulesFile => Path.Combine(home, "DisplaySchedule.xml");
+
+        private class TempProfile : IUserProfileService { public string HomeFolder { get; set; } }
+
+        private class NoUIHost : IUIHost
+        {
+            public DialogResult ShowDialog(Form winForm) => DialogResult.None;
+            public bool? ShowModelModal(string viewLabel, object model) => null;
+            public bool? ShowViewModal(string viewName, object ownerViewModel) => null;
+            public Version ApplicationVersion => new Version(1, 0);
+        }
+
+        public RadarConfigurationTests()
+        {
+            Directory.CreateDirectory(home);
+            Environment.SetEnvironmentVariable("BLINK1_DEVICES", Light);
+            Environment.SetEnvironmentVariable("BLINK1_LOG_DIR", Path.Combine(Path.GetTempPath(), "radar-tests-blink1"));
+            // OutlookBootstrapper.ConfigureContainer
+            container.RegisterType<IEventAggregator, EventAggregator>(new ContainerControlledLifetimeManager());
+            container.RegisterInstance<IUIHost>(new NoUIHost());
+            container.RegisterType<IBlinkOneFactory, BlinkOneFactory>();
+            container.RegisterType<RadarDisplayFactory, BlinkOneRadarDisplayFactory>("BlinkOne");
+            container.RegisterInstance<IUserProfileService>(new TempProfile { HomeFolder = home });
+            container.RegisterType<IRuntimeDetails, RuntimeDetails>();
+            container.RegisterType<ILoggingService, Log4NetLoggingService>(new ContainerControlledLifetimeManager());
+            container.RegisterType<IFileSystem, WindowsFileSystem>(new ContainerControlledLifetimeManager());
+            new CommonModule(container).Initialize();
+            // RadarModule.Initialize, less the views; the radar service is resolved by each test
+            // so a rules file can be written before the repository first loads.
+            container.RegisterType<IRadarRuleRepository, RadarRuleRepository>(new ContainerControlledLifetimeManager());
+            container.RegisterType<IRadarService, RadarService>(new ContainerControlledLifetimeManager());
+            container.RegisterType<ICalendarMonitor, OutlookCalendarMonitor>(new ContainerControlledLifetimeManager());
+            container.RegisterType<DisplayDriverFactory>();
+            container.RegisterType<DesignConfigurationModel>();
+            container.RegisterType<IViewModel<DesignRuleModel>, DesignRuleViewModel>();
+            container.RegisterType<IViewModel<DesignTriggerModel>, DesignTriggerViewModel>();
+            container.RegisterType<RadarDisplayFactory, DetachedRadarDisplayFactory>();
+            RadarDisplayFactory.Initialize(container);
+            container.Resolve<IOutlookAdapter>().Initialize(new OutlookApplication("me@example.com"));
+        }
+
+        /// <summary>
+        /// Waits, as a user opening the configuration would, for the calendar monitor's start-up:
+        /// a save raises RulesChanged, which throws until the monitor has its calendars.
+        /// </summary>
+        private T ResolveStarted<T>()
+        {
+            var resolved = container.Resolve<T>();
+            var monitor = (OutlookCalendarMonitor)container.Resolve<ICalendarMonitor>();
+            Assert.True(SpinWait.SpinUntil(() => monitor.Calendars != null, 5000));
+            return resolved;
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(home, true); } catch (IOException) { }
+        }
+
+        private static XElement StoredRule(bool isDefault, string text, string field, string lead, string color)
+        {
+            return new XElement("Rule", new XAttribute("IsDefault", isDefault), new XElement("DisplayId", Light),
+                new XElement("LeadTime", lead), new XElement("MatchText", text), new XElement("MatchType", "Contains"),
+                new XElement("MatchField", field), new XElement("DisplayConfiguration", new XElement("BlinkOne",
+                    new XElement("Pattern", new XElement("Preset", new XAttribute("durationMS", 500), new XAttribute("color", color))))));
+        }
+
+        [Fact]
+        public void StoredRulesGroupIntoTriggersAndSaveWritesOneRulePerTriggerToTheRulesFile()
+        {
+            new XDocument(new XElement("Rules",
+                StoredRule(true, "*", "Location", "00:00:00", "#FF0000"),
+                StoredRule(false, "Room A", "Location", "00:05:00", "#00FF00"),
+                StoredRule(false, "room a", "Location", "00:15:00", "#0000FF"),
+                StoredRule(false, "Room A", "Subject", "00:10:00", "#FFFFFF"),
+                new XElement("Rule", new XElement("DisplayId", Light)))).Save(RulesFile);
+
+            var model = ResolveStarted<DesignConfigurationModel>();
+
+            Assert.Equal(3, model.Rules.Count);
+            Assert.Equal("#FF0000", ((BlinkOneRuleDisplayConfig)model.DefaultRule.Triggers.Single().DisplayConfiguration).Pattern.Single().Color);
+            var room = model.Rules.Single(r => !r.IsDefault && r.MatchField == RadarAppointmentField.Location);
+            Assert.Equal(new[] { 5.0, 15.0 }, room.Triggers.Select(t => t.LeadTime.TotalMinutes));
+            Assert.Equal("#0000FF", ((BlinkOneRuleDisplayConfig)room.Triggers[1].DisplayConfiguration).Pattern.Single().Color);
+
+            model.Rules.Remove(model.Rules.Single(r => r.MatchField == RadarAppointmentField.Subject));
+            room.Triggers[0].LeadTime = TimeSpan.FromMinutes(20);
+            model.Save();
+
+            var saved = XDocument.Load(RulesFile).Root.Elements("Rule").ToList();
+            Assert.Equal(new[] { "true", "false", "false" }, saved.Select(r => (string)r.Attribute("IsDefault")));
+            Assert.Equal(new[] { "*", "Room A", "Room A" }, saved.Select(r => (string)r.Element("MatchText")));
+            Assert.Equal(new[] { "00:00:00", "00:20:00", "00:15:00" }, saved.Select(r => (string)r.Element("LeadTime")));
+            Assert.Equal("#0000FF", (string)saved[2].Descendants("Preset").Single().Attribute("color"));
+        }
+
+        [Fact]
+        public void ConfigurationAddsAndRemovesRulesAndTriggersInStepWithTheSavedModel()
+        {
+            var config = ResolveStarted<ConfigurationViewModel>();
+            config.AddDesignRuleCommand.Execute(null);
+            var rule = (DesignRuleViewModel)config.Rules.Last();
+            Assert.True(rule.IsExpanded);
+            Assert.Same(rule.Model, config.Model.Rules.Last());
+            rule.MatchText = "Standup";
+            rule.AddTriggerCommand.Execute(null);
+            rule.AddTriggerCommand.Execute(null);
+            Assert.Equal(TimeSpan.FromMinutes(60), rule.Model.Triggers[0].LeadTime);
+            Assert.IsType<BlinkOneRuleDisplayConfig>(rule.Model.Triggers[0].DisplayConfiguration);
+
+            rule.Triggers.RemoveAt(0);
+            Assert.Same(rule.Triggers.Single().Model, rule.Model.Triggers.Single());
+            config.AcceptCommand.Execute(null);
+            Assert.True(config.AcceptRequested);
+            var saved = XDocument.Load(RulesFile).Root.Elements("Rule").Single();
+            Assert.Equal(new[] { Light, "01:00:00", "Standup", "Contains", "Subject" }, saved.Elements().Take(5).Select(e => e.Value));
+
+            config.RemoveDesignRuleCommand.Execute(rule);
+            Assert.DoesNotContain(rule.Model, config.Model.Rules);
+            Assert.True(config.Rules.Single().Model.IsDefault);
+            config.AcceptCommand.Execute(null);
+            Assert.Empty(XDocument.Load(RulesFile).Root.Elements("Rule"));
+        }
+
+        [Fact]
+        public void BadColourOrDurationInAPatternStepIsReportedAsTheEditorsError()
+        {
+            var pattern = new BlinkOneRuleDisplayConfig();
+            var editor = container.Resolve<BlinkOneConfigurationViewModel>();
+            editor.Initialize(pattern);
+            editor.AddTransitionCommand.Execute(null);
+            var step = (BlinkOneDevicePresetViewModel)editor.Transitions.Single();
+            Assert.Same(step.Model, pattern.Pattern.Single());
+
+            step.Color = "blurple";
+            Assert.NotEmpty(step["Color"]);
+            Assert.NotEmpty(editor.Error);
+            step.Color = "red";
+            Assert.Empty(step["Color"]);
+            Assert.Empty(editor.Error);
+
+            step.Milliseconds = "soon";
+            Assert.NotEmpty(step["Milliseconds"]);
+            Assert.NotEmpty(editor.Error);
+            Assert.Equal(int.MinValue, step.Model.Milliseconds);
+
+            editor.Transitions.Remove(step);
+            Assert.Empty(pattern.Pattern);
+        }
+
+        private static DisplayScheduleBlock Block(string name, int startHour, int startMinute, int endHour, int endMinute) =>
+            new DisplayScheduleBlock
+            {
+                Rule = new RadarRule { MatchText = name },
+                StartUTC = new DateTime(2027, 3, 1, startHour, startMinute, 0, DateTimeKind.Utc),
+                EndUTC = new DateTime(2027, 3, 1, endHour, endMinute, 0, DateTimeKind.Utc)
+            };
+
+        [Fact]
+        public void MergedShorterBlocksSplitOrTrimTheLongerBlocksTheyOverlap()
+        {
+            var display = container.Resolve<IRadarService>().GetRadarDisplay(Light);
+            var driver = container.Resolve<DisplayDriverFactory>().CreateDisplayDriver(display);
+            var schedule = new List<DisplayScheduleBlock>();
+
+            // Longest first, as Refresh merges them: the 20-minute block splits the hour, the
+            // 15-minute one trims the 20-minute block and the hour's second piece, and the
+            // 10-minute one ending where the schedule starts goes in front.
+            driver.MergeBlock(Block("hour", 9, 0, 10, 0), schedule);
+            driver.MergeBlock(Block("twenty", 9, 10, 9, 30), schedule);
+            driver.MergeBlock(Block("fifteen", 9, 25, 9, 40), schedule);
+            driver.MergeBlock(Block("early", 8, 50, 9, 0), schedule);
+
+            Assert.Equal(new[] { "early 08:50-09:00", "hour 09:00-09:10", "twenty 09:10-09:25", "fifteen 09:25-09:40", "hour 09:40-10:00" },
+                schedule.Select(b => $"{b.Rule?.MatchText} {b.StartUTC:HH:mm}-{b.EndUTC:HH:mm}"));
+        }
+    }
+}
