@@ -16,7 +16,7 @@ using Xunit;
 namespace SlickSchedule.Tests
 {
     /// <summary>Stands in for ThisAddIn's dialogs: records what the add-in asks to show.</summary>
-    internal class RecordingUIHost : IUIHost
+    public class RecordingUIHost : IUIHost
     {
         public Form Shown;
         public string ShownView;

@@ -33,54 +33,11 @@ using Xunit;
 
 namespace SlickSchedule.Tests
 {
-    /// <summary>
-    /// The radar configuration objects as the bootstrapper and RadarModule register them (less the
-    /// WPF views), with one blink(1) light attached and the profile home in a temp folder.
-    /// </summary>
-    public class RadarConfigurationTests : IDisposable
+    [Collection("XDG_DATA_HOME")]
+    public class RadarConfigurationTests : RadarContainerTests
     {
-        private const string Light = "light-1";
-        private readonly string home = Path.Combine(Path.GetTempPath(), "radar-tests-" + Guid.NewGuid().ToString("N"));
-        private readonly UnityContainer container = new UnityContainer();
-
-        private string RulesFile => Path.Combine(home, "DisplaySchedule.xml");
-
-        private class TempProfile : IUserProfileService { public string HomeFolder { get; set; } }
-
-        private class NoUIHost : IUIHost
-        {
-            public DialogResult ShowDialog(Form winForm) => DialogResult.None;
-            public bool? ShowModelModal(string viewLabel, object model) => null;
-            public bool? ShowViewModal(string viewName, object ownerViewModel) => null;
-            public Version ApplicationVersion => new Version(1, 0);
-        }
-
         public RadarConfigurationTests()
         {
-            Directory.CreateDirectory(home);
-            Environment.SetEnvironmentVariable("BLINK1_DEVICES", Light);
-            Environment.SetEnvironmentVariable("BLINK1_LOG_DIR", Path.Combine(Path.GetTempPath(), "radar-tests-blink1"));
-            // OutlookBootstrapper.ConfigureContainer
-            container.RegisterType<IEventAggregator, EventAggregator>(new ContainerControlledLifetimeManager());
-            container.RegisterInstance<IUIHost>(new NoUIHost());
-            container.RegisterType<IBlinkOneFactory, BlinkOneFactory>();
-            container.RegisterType<RadarDisplayFactory, BlinkOneRadarDisplayFactory>("BlinkOne");
-            container.RegisterInstance<IUserProfileService>(new TempProfile { HomeFolder = home });
-            container.RegisterType<IRuntimeDetails, RuntimeDetails>();
-            container.RegisterType<ILoggingService, Log4NetLoggingService>(new ContainerControlledLifetimeManager());
-            container.RegisterType<IFileSystem, WindowsFileSystem>(new ContainerControlledLifetimeManager());
-            new CommonModule(container).Initialize();
-            // RadarModule.Initialize, less the views; the radar service is resolved by each test
-            // so a rules file can be written before the repository first loads.
-            container.RegisterType<IRadarRuleRepository, RadarRuleRepository>(new ContainerControlledLifetimeManager());
-            container.RegisterType<IRadarService, RadarService>(new ContainerControlledLifetimeManager());
-            container.RegisterType<ICalendarMonitor, OutlookCalendarMonitor>(new ContainerControlledLifetimeManager());
-            container.RegisterType<DisplayDriverFactory>();
-            container.RegisterType<DesignConfigurationModel>();
-            container.RegisterType<IViewModel<DesignRuleModel>, DesignRuleViewModel>();
-            container.RegisterType<IViewModel<DesignTriggerModel>, DesignTriggerViewModel>();
-            container.RegisterType<RadarDisplayFactory, DetachedRadarDisplayFactory>();
-            RadarDisplayFactory.Initialize(container);
             container.Resolve<IOutlookAdapter>().Initialize(new OutlookApplication("me@example.com"));
         }
 
@@ -94,11 +51,6 @@ namespace SlickSchedule.Tests
             var monitor = (OutlookCalendarMonitor)container.Resolve<ICalendarMonitor>();
             Assert.True(SpinWait.SpinUntil(() => monitor.Calendars != null, 5000));
             return resolved;
-        }
-
-        public void Dispose()
-        {
-            try { Directory.Delete(home, true); } catch (IOException) { }
         }
 
         private static XElement StoredRule(bool isDefault, string text, string field, string lead, string color)

@@ -6,9 +6,11 @@ using System.Xml.Linq;
 using Jalvefen.Outlook.Modules.Common;
 using Jalvefen.Outlook.Modules.Radar.Calendar;
 using Jalvefen.Outlook.Modules.Radar.Displays;
+using Jalvefen.Outlook.Modules.Radar.Models;
 using Jalvefen.Outlook.Modules.Radar.Ribbons;
 using Jalvefen.Outlook.Modules.Radar.Rules;
 using Jalvefen.Outlook.Modules.Radar.Service;
+using Jalvefen.Outlook.Modules.Radar.ViewModels;
 using Jalvefen.Outlook.Modules.Radar.Views;
 using Jalvefen.Outlook.Radar.BlinkOne;
 using Jalvefen.Outlook.Radar.BlinkOne.Hardware;
@@ -25,6 +27,7 @@ using Jalvefen.SlickSchedule.Common.Platform;
 using Jalvefen.SlickSchedule.Common.Runtime;
 using Jalvefen.SlickSchedule.Common.UIHost;
 using Jalvefen.SlickSchedule.Common.User;
+using Jalvefen.SlickSchedule.Common.ViewModels;
 using Microsoft.Practices.Unity;
 using OutlookHost;
 using Prism.Events;
@@ -34,20 +37,21 @@ namespace SlickSchedule.Tests
 {
     /// <summary>The radar as OutlookBootstrapper and RadarModule register it (less the WPF views),
     /// with a BlinkOne light (stand-in) and the profile's home folder in a temporary folder.</summary>
-    [Collection("XDG_DATA_HOME")]
-    public class RadarJobTests : IDisposable
+    public abstract class RadarContainerTests : IDisposable
     {
-        private const string Light = "radar-light";
-        private readonly string temp = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+        protected const string Light = "radar-light";
+        protected readonly string temp = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
         private readonly string oldData = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
-        private readonly UnityContainer container = new UnityContainer();
+        protected readonly UnityContainer container = new UnityContainer();
+        protected readonly RecordingUIHost host = new RecordingUIHost();
 
-        public RadarJobTests()
+        protected RadarContainerTests()
         {
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", temp);
             Environment.SetEnvironmentVariable("BLINK1_DEVICES", Light);
             Environment.SetEnvironmentVariable("BLINK1_LOG_DIR", temp);
             container.RegisterInstance<IEventAggregator>(new EventAggregator());
+            container.RegisterInstance<IUIHost>(host);
             container.RegisterType<IBlinkOneFactory, BlinkOneFactory>();
             container.RegisterType<RadarDisplayFactory, BlinkOneRadarDisplayFactory>("BlinkOne");
             container.RegisterType<IUserProfileService, UserProfileService>();
@@ -58,10 +62,16 @@ namespace SlickSchedule.Tests
             container.RegisterType<IRadarRuleRepository, RadarRuleRepository>(new ContainerControlledLifetimeManager());
             container.RegisterType<IRadarService, RadarService>(new ContainerControlledLifetimeManager());
             container.RegisterType<ICalendarMonitor, OutlookCalendarMonitor>(new ContainerControlledLifetimeManager());
+            container.RegisterType<DisplayDriverFactory>();
+            container.RegisterType<DesignConfigurationModel>();
+            container.RegisterType<IViewModel<DesignRuleModel>, DesignRuleViewModel>();
+            container.RegisterType<IViewModel<DesignTriggerModel>, DesignTriggerViewModel>();
             container.RegisterType<RadarDisplayFactory, DetachedRadarDisplayFactory>();
             RadarDisplayFactory.Initialize(container);
             Directory.CreateDirectory(new UserProfileService().HomeFolder);
         }
+
+        protected string RulesFile => Path.Combine(new UserProfileService().HomeFolder, "DisplaySchedule.xml");
 
         public void Dispose()
         {
@@ -70,7 +80,11 @@ namespace SlickSchedule.Tests
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", oldData);
             Environment.SetEnvironmentVariable("BLINK1_DEVICES", null);
         }
+    }
 
+    [Collection("XDG_DATA_HOME")]
+    public class RadarJobTests : RadarContainerTests
+    {
         private static XElement Rule(string text, string field, string type, string leadTime, params string[] colours)
         {
             return new XElement("Rule", new XElement("DisplayId", Light), new XElement("LeadTime", leadTime),
@@ -79,9 +93,9 @@ namespace SlickSchedule.Tests
                     colours.Select(c => new XElement("Preset", new XAttribute("color", c), new XAttribute("durationMS", 300)))))));
         }
 
-        private static void WriteRules(params XElement[] rules)
+        private void WriteRules(params XElement[] rules)
         {
-            new XDocument(new XElement("Rules", rules)).Save(Path.Combine(new UserProfileService().HomeFolder, "DisplaySchedule.xml"));
+            new XDocument(new XElement("Rules", rules)).Save(RulesFile);
         }
 
         private string LightLog()
@@ -144,8 +158,6 @@ namespace SlickSchedule.Tests
         {
             Environment.SetEnvironmentVariable("BLINK1_DEVICES", lights);
             WriteRules(Rule("review", "Subject", "Contains", "00:00:02", "red"));
-            var host = new RecordingUIHost();
-            container.RegisterInstance<IUIHost>(host);
             container.Resolve<IOutlookAdapter>().Initialize(new OutlookApplication("me@example.com"));
             container.Resolve<RadarRibbonProvider>();
             var ribbon = new RibbonHost(container.Resolve<IRibbonService>());
