@@ -157,7 +157,9 @@ namespace Jalvefen.Outlook.Modules.Radar.Calendar
         public IEnumerable<IRadarAppointment> GetUpcomingAppointments()
         {
             var appts = new List<IRadarAppointment>();
-            foreach (var calendar in this.Calendars)
+            // Calendars is null until Start has found them, and a RulesChanged can ask before
+            // that; there are no appointments yet, and the first refresh reports them.
+            foreach (var calendar in this.Calendars ?? Enumerable.Empty<IRadarCalendar>())
             {
                 appts.AddRange(calendar.Appointments);
             }

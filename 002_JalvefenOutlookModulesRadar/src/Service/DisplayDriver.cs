@@ -211,7 +211,8 @@ namespace Jalvefen.Outlook.Modules.Radar.Service
     {
       // Any pending tick is cancelled first, so only one timer is ever armed for this driver.
       timer.Cancel();
-      // The delay can be zero or negative if the transition time passes before this runs.
+      // The delay can be zero or negative if the transition time passes before this runs; the
+      // timer then fires at once.
       var delay = nextTransition.TransitionTime - clock.UtcNow;
       logger.Debug($"Sleeping until DisplayTransition -  Time: {nextTransition.TransitionTime.ToLocalTime()}, Rule:  [{nextTransition.Rule?.MatchField}/{nextTransition.Rule?.MatchType}/{nextTransition.Rule?.MatchText}], Show: {nextTransition.Show} ");
 

@@ -65,8 +65,10 @@ namespace Jalvefen.Outlook.Modules.Radar.Timers
                 ticktud.TriggerAction = triggerAction;
 
                 // The cast to int overflows for durations longer than about 24.8 days;
-                // Timeout.Infinite as the period makes the timer fire only once.
-                m_timer = new Timer(OnTimerExpired, ticktud, (int)duration.TotalMilliseconds, Timeout.Infinite);
+                // Timeout.Infinite as the period makes the timer fire only once. A negative
+                // duration (a time already passed) fires at once: Timer would take -1 as never
+                // and throw for anything lower.
+                m_timer = new Timer(OnTimerExpired, ticktud, Math.Max(0, (int)duration.TotalMilliseconds), Timeout.Infinite);
             }
         }
 
