@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using System.Windows.Forms;
 using System.Xml.Linq;
 using Jalvefen.Outlook.Modules.Common;
 using Jalvefen.Outlook.Modules.Radar.Calendar;
@@ -41,37 +40,18 @@ namespace SlickSchedule.Tests
             container.Resolve<IOutlookAdapter>().Initialize(new OutlookApplication("me@example.com"));
         }
 
-        /// <summary>
-        /// Waits, as a user opening the configuration would, for the calendar monitor's start-up:
-        /// a save raises RulesChanged, which throws until the monitor has its calendars.
-        /// </summary>
-        private T ResolveStarted<T>()
-        {
-            var resolved = container.Resolve<T>();
-            var monitor = (OutlookCalendarMonitor)container.Resolve<ICalendarMonitor>();
-            Assert.True(SpinWait.SpinUntil(() => monitor.Calendars != null, 5000));
-            return resolved;
-        }
-
-        private static XElement StoredRule(bool isDefault, string text, string field, string lead, string color)
-        {
-            return new XElement("Rule", new XAttribute("IsDefault", isDefault), new XElement("DisplayId", Light),
-                new XElement("LeadTime", lead), new XElement("MatchText", text), new XElement("MatchType", "Contains"),
-                new XElement("MatchField", field), new XElement("DisplayConfiguration", new XElement("BlinkOne",
-                    new XElement("Pattern", new XElement("Preset", new XAttribute("durationMS", 500), new XAttribute("color", color))))));
-        }
-
         [Fact]
         public void StoredRulesGroupIntoTriggersAndSaveWritesOneRulePerTriggerToTheRulesFile()
         {
-            new XDocument(new XElement("Rules",
-                StoredRule(true, "*", "Location", "00:00:00", "#FF0000"),
-                StoredRule(false, "Room A", "Location", "00:05:00", "#00FF00"),
-                StoredRule(false, "room a", "Location", "00:15:00", "#0000FF"),
-                StoredRule(false, "Room A", "Subject", "00:10:00", "#FFFFFF"),
-                new XElement("Rule", new XElement("DisplayId", Light)))).Save(RulesFile);
+            var fallback = Rule("*", "Location", "Contains", "00:00:00", "#FF0000");
+            fallback.Add(new XAttribute("IsDefault", true));
+            WriteRules(fallback,
+                Rule("Room A", "Location", "Contains", "00:05:00", "#00FF00"),
+                Rule("room a", "Location", "Contains", "00:15:00", "#0000FF"),
+                Rule("Room A", "Subject", "Contains", "00:10:00", "#FFFFFF"),
+                new XElement("Rule", new XElement("DisplayId", Light)));
 
-            var model = ResolveStarted<DesignConfigurationModel>();
+            var model = container.Resolve<DesignConfigurationModel>();
 
             Assert.Equal(3, model.Rules.Count);
             Assert.Equal("#FF0000", ((BlinkOneRuleDisplayConfig)model.DefaultRule.Triggers.Single().DisplayConfiguration).Pattern.Single().Color);
@@ -93,7 +73,7 @@ namespace SlickSchedule.Tests
         [Fact]
         public void ConfigurationAddsAndRemovesRulesAndTriggersInStepWithTheSavedModel()
         {
-            var config = ResolveStarted<ConfigurationViewModel>();
+            var config = container.Resolve<ConfigurationViewModel>();
             config.AddDesignRuleCommand.Execute(null);
             var rule = (DesignRuleViewModel)config.Rules.Last();
             Assert.True(rule.IsExpanded);

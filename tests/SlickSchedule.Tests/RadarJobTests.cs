@@ -71,6 +71,19 @@ namespace SlickSchedule.Tests
             Directory.CreateDirectory(new UserProfileService().HomeFolder);
         }
 
+        protected static XElement Rule(string text, string field, string type, string leadTime, params string[] colours)
+        {
+            return new XElement("Rule", new XElement("DisplayId", Light), new XElement("LeadTime", leadTime),
+                new XElement("MatchText", text), new XElement("MatchType", type), new XElement("MatchField", field),
+                new XElement("DisplayConfiguration", new XElement("BlinkOne", new XElement("Pattern",
+                    colours.Select(c => new XElement("Preset", new XAttribute("color", c), new XAttribute("durationMS", 300)))))));
+        }
+
+        protected void WriteRules(params XElement[] rules)
+        {
+            new XDocument(new XElement("Rules", rules)).Save(RulesFile);
+        }
+
         protected string RulesFile => Path.Combine(new UserProfileService().HomeFolder, "DisplaySchedule.xml");
 
         public void Dispose()
@@ -85,19 +98,6 @@ namespace SlickSchedule.Tests
     [Collection("XDG_DATA_HOME")]
     public class RadarJobTests : RadarContainerTests
     {
-        private static XElement Rule(string text, string field, string type, string leadTime, params string[] colours)
-        {
-            return new XElement("Rule", new XElement("DisplayId", Light), new XElement("LeadTime", leadTime),
-                new XElement("MatchText", text), new XElement("MatchType", type), new XElement("MatchField", field),
-                new XElement("DisplayConfiguration", new XElement("BlinkOne", new XElement("Pattern",
-                    colours.Select(c => new XElement("Preset", new XAttribute("color", c), new XAttribute("durationMS", 300)))))));
-        }
-
-        private void WriteRules(params XElement[] rules)
-        {
-            new XDocument(new XElement("Rules", rules)).Save(RulesFile);
-        }
-
         private string LightLog()
         {
             var path = Path.Combine(temp, "blink1-" + Light + ".log");
