@@ -2,7 +2,8 @@
 // calls. The dates and times are found by Microsoft.Recognizers.Text.DateTime (English).
 //
 // Execute: the loaded text, less every match of RemovalExpressions, is read for dates
-// (date, date-time, and the start of date or date-time ranges; a time alone is skipped).
+// (date, date-time, and the start of date or date-time ranges, or the end of a range that has
+// no start, as "by April 12, 2027"; a time alone is skipped).
 // - A date written without a year (e.g. "March 5") takes the year given to the constructor.
 // - Relative mentions ("tomorrow at 3pm", "next Monday") count from DateTime.Now; a weekday alone
 //   means the coming one.
@@ -128,7 +129,7 @@ namespace DateExtractor
         {
             string s;
             when = default(DateTime);
-            return (value.TryGetValue("value", out s) || value.TryGetValue("start", out s))
+            return (value.TryGetValue("value", out s) || value.TryGetValue("start", out s) || value.TryGetValue("end", out s))
                 && DateTime.TryParseExact(s, new[] { "yyyy-MM-dd HH:mm:ss", "yyyy-MM-dd" },
                     System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out when);
         }

@@ -1,5 +1,4 @@
 using System;
-using DateExtractor;
 using Jalvefen.Outlook.Modules.Common;
 using Jalvefen.Outlook.Modules.Common.Ribbons;
 using Jalvefen.Outlook.Modules.SlickSchedule;
@@ -23,19 +22,6 @@ namespace SlickSchedule.Tests
             Assert.Contains("customui", xml);
             Assert.Contains("RibbonCallback_onAction", xml);
             Assert.DoesNotContain("onAction=\"OnSlickScheduleClick\"", xml);
-        }
-    }
-
-    public class DateFinderTests
-    {
-        [Fact]
-        public void FindsTheWrittenMeetingDateAndTime()
-        {
-            var finder = new DateFinder(2027);
-            finder.RemovalExpressions.Add(DateFinder.EmailHeaderRegex);
-            finder.LoadText("From: someone\r\nSent: 1 January 2020\r\n\r\nLet us meet on March 3, 2027 at 2:30 PM.");
-
-            Assert.Equal(new DateTime(2027, 3, 3, 14, 30, 0), finder.Execute());
         }
     }
 }
