@@ -1,4 +1,3 @@
-using System;
 using Jalvefen.Outlook.Modules.Common;
 using Jalvefen.Outlook.Modules.Common.Ribbons;
 using Jalvefen.Outlook.Modules.SlickSchedule;
