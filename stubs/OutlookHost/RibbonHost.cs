@@ -45,8 +45,9 @@ namespace OutlookHost
       return xml;
     }
 
-    /// <summary>Calls the callback that the control's attribute names, as Office does.</summary>
-    public object Call(string ribbonId, string controlId, string attribute, object context)
+    /// <summary>Calls the callback that the control's attribute names, as Office does, with the
+    /// arguments Office adds after the control (as the pressed state of a checkBox).</summary>
+    public object Call(string ribbonId, string controlId, string attribute, object context, params object[] args)
     {
       GetCustomUI(ribbonId);
       var control = ribbons[ribbonId].Root.Descendants().Concat(contents[ribbonId])
@@ -57,7 +58,8 @@ namespace OutlookHost
         throw new ArgumentException(string.Format("Ribbon {0} has no control {1} with {2}", ribbonId, controlId, attribute));
       }
       var ribbonControl = ComProxy.Create(new RibbonControl(controlId, (string)control.Attribute("tag"), context), controlType);
-      var result = Method(callback, controlType).Invoke(extensibility, new[] { ribbonControl });
+      var result = Method(callback, new[] { controlType }.Concat(args.Select(a => a.GetType())).ToArray())
+        .Invoke(extensibility, new[] { ribbonControl }.Concat(args).ToArray());
       if (attribute == "getContent" && !string.IsNullOrEmpty((string)result))
       {
         contents[ribbonId].AddRange(XDocument.Parse((string)result).Root.DescendantsAndSelf());
@@ -65,9 +67,9 @@ namespace OutlookHost
       return result;
     }
 
-    private System.Reflection.MethodInfo Method(string name, Type parameterType)
+    private System.Reflection.MethodInfo Method(string name, params Type[] parameterTypes)
     {
-      return extensibility.GetType().GetMethod(name, new[] { parameterType });
+      return extensibility.GetType().GetMethod(name, parameterTypes);
     }
 
     public class RibbonControl

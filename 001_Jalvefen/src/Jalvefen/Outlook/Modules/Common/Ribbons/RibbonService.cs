@@ -234,9 +234,10 @@ namespace Jalvefen.Outlook.Modules.Common.Ribbons
       routes.AddRoute(pAttribute.Name.LocalName, pAttribute.Value);
 
       string route = pAttribute.Name.LocalName;
-      // A toggleButton's onAction carries a pressed-state argument, so it is pointed at the
-      // overload that accepts it.
-      if (string.Compare(pAttribute.Parent.Name.LocalName, "toggleButton", false) == 0)
+      // A toggleButton's or checkBox's onAction carries a pressed-state argument, so it is pointed
+      // at the overload that accepts it.
+      if (string.Compare(pAttribute.Parent.Name.LocalName, "toggleButton", false) == 0
+          || string.Compare(pAttribute.Parent.Name.LocalName, "checkBox", false) == 0)
       {
         if (string.Compare(route, "onAction", true) == 0)
         {
@@ -783,9 +784,9 @@ namespace Jalvefen.Outlook.Modules.Common.Ribbons
       return PassThroughCallback<string>("getSelectedItemID", control);
     }
 
-    public string RibbonCallback_getSelectedItemIndex(IRibbonControl control)
+    public int RibbonCallback_getSelectedItemIndex(IRibbonControl control)
     {
-      return PassThroughCallback<string>("getSelectedItemIndex", control);
+      return PassThroughCallback<int>("getSelectedItemIndex", control);
     }
 
 
