@@ -112,7 +112,10 @@ namespace OutlookHost
       this.account = account;
     }
 
-    public Accounts Accounts => new HostList(new[] { new HostRecipient(account) });
+    /// <summary>Accounts beside the mailbox's own, as a POP mailbox, with no shared calendar.</summary>
+    public readonly List<string> OtherAccounts = new List<string>();
+
+    public Accounts Accounts => new HostList(new[] { account }.Concat(OtherAccounts).Select(a => new HostRecipient(a)));
 
     public Recipient CreateRecipient(string RecipientName)
     {

@@ -115,6 +115,8 @@ namespace SlickSchedule.Tests
             WriteRules(Rule("review", "Subject", "Contains", "00:00:02", "#FF0000", "blue"),
                 Rule("Room 9", "Location", "StartsWith", "00:05:00", "green"));
             var outlook = new OutlookApplication("me@example.com");
+            // An account with no calendar of its own is skipped.
+            outlook.HostSession.OtherAccounts.Add("home@example.net");
             var start = DateTime.Now.AddSeconds(4);
             outlook.Calendar.Add(new HostAppointment(outlook) { Subject = "Project Review", Start = start, End = start.AddSeconds(3) });
             outlook.Calendar.Add(new HostAppointment(outlook) { Subject = "Planning", Location = "Room 9", Start = start.AddHours(3), Duration = 30 });
@@ -137,6 +139,7 @@ namespace SlickSchedule.Tests
         {
             WriteRules(Rule("review", "Subject", "Contains", "00:00:02", "red"), Rule("Room 9", "Location", "StartsWith", "00:05:00", "green"));
             var repository = container.Resolve<IRadarRuleRepository>();
+            Assert.Empty(repository.GetDefaultRules());
             Assert.Equal(2, repository.GetRules(true).Count());
             var changed = new ManualResetEventSlim();
             repository.RulesChanged += (sender, e) => changed.Set();

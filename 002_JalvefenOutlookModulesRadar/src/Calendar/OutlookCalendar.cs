@@ -86,7 +86,7 @@ namespace Jalvefen.Outlook.Modules.Radar.Calendar
                     // only if it still lies in the window. The event fires if the item was there
                     // before or matches now.
                     var matches = MatchesDateRange(appointment);
-                    lock (_appointments)
+                    lock (_appointmentsLock)
                     {
                         var updated = _appointments.RemoveWhere((x) =>
                         {
@@ -121,7 +121,7 @@ namespace Jalvefen.Outlook.Modules.Radar.Calendar
             if (appointment != null)
             {
                 var matches = MatchesDateRange(appointment);
-                lock (_appointments)
+                lock (_appointmentsLock)
                 {
                     if (matches)
                     {

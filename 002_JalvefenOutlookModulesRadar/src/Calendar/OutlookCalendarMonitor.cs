@@ -136,11 +136,18 @@ namespace Jalvefen.Outlook.Modules.Radar.Calendar
             {
                 // The calendar is looked up by resolving the account display name as a recipient,
                 // so an account whose name does not resolve to a shared default calendar is
-                // skipped or fails here.
-                var recipient = nameSpace.CreateRecipient(account.DisplayName);
-                var folder = nameSpace.GetSharedDefaultFolder(recipient, OlDefaultFolders.olFolderCalendar);
-                if (folder != null)
-                    retval.Add(new OutlookCalendar(folder, this.mLoggingService));
+                // skipped, and the other accounts' calendars are still monitored.
+                try
+                {
+                    var recipient = nameSpace.CreateRecipient(account.DisplayName);
+                    var folder = nameSpace.GetSharedDefaultFolder(recipient, OlDefaultFolders.olFolderCalendar);
+                    if (folder != null)
+                        retval.Add(new OutlookCalendar(folder, this.mLoggingService));
+                }
+                catch (Exception ex)
+                {
+                    this.mLogger.Error(ex, $"No calendar found for account '{account.DisplayName}'");
+                }
             }
             return retval;
         }

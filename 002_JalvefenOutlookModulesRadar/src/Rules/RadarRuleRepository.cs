@@ -86,6 +86,7 @@ namespace Jalvefen.Outlook.Modules.Radar.Rules
 
         public IEnumerable<RadarRule> GetDefaultRules()
         {
+            ExistingRulesCheck();
             return mRules.Where(x => x.IsDefault == true);
         }
 
@@ -165,42 +166,54 @@ namespace Jalvefen.Outlook.Modules.Radar.Rules
 
         public void AddRule(RadarRule rule)
         {
-            ExistingRulesCheck();
-            this.mRules.Add(rule);
+            lock (this.mSyncRoot)
+            {
+                ExistingRulesCheck();
+                this.mRules.Add(rule);
+            }
         }
 
         public void DeleteRule(RadarRule rule)
         {
-            ExistingRulesCheck();
-            this.mRules.Remove(rule);
+            lock (this.mSyncRoot)
+            {
+                ExistingRulesCheck();
+                this.mRules.Remove(rule);
+            }
         }
 
         public void Clear()
         {
-            ExistingRulesCheck();
-            this.mRules.Clear();
+            lock (this.mSyncRoot)
+            {
+                ExistingRulesCheck();
+                this.mRules.Clear();
+            }
         }
 
         public void Save()
         {
             // Save always writes every rule, including defaults, to a fresh document with a single
             // Rules root.
-            ExistingRulesCheck();
-
-            var rulePath = GetRuleDocumentPath();
-            var doc = new XDocument();
-            var root = new XElement("Rules");
-            doc.Add(root);
-
-            foreach(var rule in mRules)
+            lock (this.mSyncRoot)
             {
-                var child = rule.AsXml();
-                root.Add(child.Root);
-            }
-            
+                ExistingRulesCheck();
 
-            using (var stream = this.mFileSystem.OpenWrite(rulePath))
-                doc.Save(stream);
+                var rulePath = GetRuleDocumentPath();
+                var doc = new XDocument();
+                var root = new XElement("Rules");
+                doc.Add(root);
+
+                foreach(var rule in mRules)
+                {
+                    var child = rule.AsXml();
+                    root.Add(child.Root);
+                }
+                
+
+                using (var stream = this.mFileSystem.OpenWrite(rulePath))
+                    doc.Save(stream);
+            }
 
             // Writing the file can also trigger the file watch, so listeners may get RulesChanged
             // twice for one save.

@@ -311,11 +311,16 @@ namespace Jalvefen.Outlook.Modules.Radar.Service
           targetList[i].EndUTC = blockToMerge.StartUTC;
           targetList.Insert(i + 1, blockToMerge);
 
-          // Only the immediately following block is trimmed. Later blocks are not examined.
-          if (i + 2 < targetList.Count)
+          // Following blocks that the new one covers are dropped, and the first one it overlaps
+          // is trimmed to start where it ends.
+          while (i + 2 < targetList.Count && targetList[i + 2].StartUTC < blockToMerge.EndUTC)
           {
             var nextBlock = targetList[i + 2];
-            if (nextBlock.StartUTC < blockToMerge.EndUTC)
+            if (nextBlock.EndUTC <= blockToMerge.EndUTC)
+            {
+              targetList.RemoveAt(i + 2);
+            }
+            else
             {
               nextBlock.StartUTC = blockToMerge.EndUTC;
             }

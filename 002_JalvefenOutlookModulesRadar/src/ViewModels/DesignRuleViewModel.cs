@@ -122,8 +122,7 @@ namespace Jalvefen.Outlook.Modules.Radar.ViewModels
                         description += "contains ";
                         break;
                     case MatchType.Regex:
-                        // No trailing space here, so the text comes out as: matches pattern"x".
-                        description += "matches pattern";
+                        description += "matches pattern ";
                         break;
 
                     case MatchType.StartsWith:

@@ -56,7 +56,7 @@ namespace Jalvefen.Outlook.Modules.Radar.ViewModels
                 // not recreate it.
                 if (m_DisplayConfigurationControl == null)
                 {
-                    m_DisplayConfigurationControl = Model?.DisplayConfiguration.CreateEditorControl();
+                    m_DisplayConfigurationControl = Model?.DisplayConfiguration?.CreateEditorControl();
 
                     UserControl uc = m_DisplayConfigurationControl as UserControl;
                     if (uc != null)
@@ -82,9 +82,7 @@ namespace Jalvefen.Outlook.Modules.Radar.ViewModels
         }
 
         /// <summary>
-        /// Only the Hours, Minutes and Seconds components are used, so days are dropped: 1 day 2
-        /// hours gives "2 Hour(s) before Appointment", and a whole number of days gives an empty
-        /// string.
+        /// Whole days count as hours: 1 day 2 hours gives "26 Hour(s) before Appointment".
         /// </summary>
         public string Title
         {
@@ -95,8 +93,8 @@ namespace Jalvefen.Outlook.Modules.Radar.ViewModels
                 {
                     TimeSpan span = Model.LeadTime;
 
-                    if (span.Hours > 0)
-                        triggerDescription.Add(String.Format("{0} Hour(s)", span.Hours));
+                    if ((int)span.TotalHours > 0)
+                        triggerDescription.Add(String.Format("{0} Hour(s)", (int)span.TotalHours));
 
                     if (span.Minutes > 0)
                         triggerDescription.Add(String.Format("{0} Minute(s)", span.Minutes));
