@@ -110,6 +110,7 @@ namespace SlickSchedule.Tests
 
             step.Color = "blurple";
             Assert.NotEmpty(step["Color"]);
+            Assert.Empty(step["Milliseconds"]);
             Assert.NotEmpty(editor.Error);
             step.Color = "red";
             Assert.Empty(step["Color"]);
@@ -122,6 +123,7 @@ namespace SlickSchedule.Tests
 
             editor.Transitions.Remove(step);
             Assert.Empty(pattern.Pattern);
+            Assert.Empty(editor.Error);
         }
 
         private static DisplayScheduleBlock Block(string name, int startHour, int startMinute, int endHour, int endMinute) =>

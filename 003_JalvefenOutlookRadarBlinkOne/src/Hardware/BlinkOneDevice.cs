@@ -110,12 +110,13 @@ namespace Jalvefen.Outlook.Radar.BlinkOne.Hardware
         }
 
         /// <summary>
-        /// Signals the loop but does not join it, so a fade already in progress may finish after
-        /// the light is set to black.
+        /// The loop is stopped and joined first, so no fade of it lands after the light is set to
+        /// black.
         /// </summary>
         public void TurnOff()
         {
             stopPlayback.Set();
+            playLoopThread?.Join();
 
             using (var blinkOne = new Blink1()){
                 blinkOne.Open(this.devicePath);

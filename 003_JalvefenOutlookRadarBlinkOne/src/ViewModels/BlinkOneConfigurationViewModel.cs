@@ -155,6 +155,7 @@ namespace Jalvefen.Outlook.Radar.BlinkOne.ViewModels
                 foreach( IViewModel<BlinkOneDevicePreset> item in e.OldItems ){
                     this.Model.Pattern.Remove(item.Model);
                 }
+                this.parseErrors();
             }
         }
 

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Jalvefen.Outlook.Radar.BlinkOne.Hardware;
 using Jalvefen.SlickSchedule.Common.ViewModels;
@@ -9,12 +11,13 @@ using Prism.Mvvm;
 namespace Jalvefen.Outlook.Radar.BlinkOne.ViewModels
 {
     /// <summary>
-    /// Edits one preset step. Reading an indexer column also sets Error, which the parent view
-    /// model watches to total up errors.
+    /// Edits one preset step. Reading an indexer column also sets Error to the errors of every
+    /// column read so far, which the parent view model watches to total up errors.
     /// </summary>
     public class BlinkOneDevicePresetViewModel : BindableBase, IViewModel<BlinkOneDevicePreset>, IDataErrorInfo
     {
         protected string validationError = "";
+        private readonly Dictionary<string, string> columnErrors = new Dictionary<string, string>();
 
         public string this[string columnName]
         {
@@ -42,7 +45,8 @@ namespace Jalvefen.Outlook.Radar.BlinkOne.ViewModels
                         break;
                 }
 
-                this.Error = error;
+                columnErrors[columnName] = error;
+                this.Error = string.Join(" ", columnErrors.Values.Where(e => e.Length > 0));
                 return error;
             }
         }
