@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using Jalvefen.Outlook.Modules.Common;
 using Jalvefen.Outlook.Modules.Common.Ribbons;
 using Jalvefen.Outlook.Modules.SlickSchedule;
+using Jalvefen.Outlook.Modules.SlickSchedule.Service;
 using Jalvefen.SlickSchedule.Common.Outlook;
 using Jalvefen.SlickSchedule.Common.Outlook.Ribbon;
 using Microsoft.Office.Interop.Outlook;
@@ -20,6 +21,7 @@ namespace SlickSchedule.Tests
         private const string Explorer = "Microsoft.Outlook.Explorer";
         private readonly OutlookApplication outlook = new OutlookApplication("me@example.com");
         private readonly RibbonHost ribbon;
+        private readonly ISlickScheduleService service;
         private readonly HostMail mail = new HostMail("Project review", "Hello,\r\nLet us meet on March 3, 2027 at 2:30 PM, or else on March 5, 2027 at 10:00 AM.",
             "anna@example.com", new DateTime(2027, 3, 1, 9, 15, 0), new[] { "Me", "Sales" });
 
@@ -30,6 +32,7 @@ namespace SlickSchedule.Tests
             new SlickScheduleModule(container).Initialize();
             container.Resolve<IOutlookAdapter>().Initialize(outlook);
             ribbon = new RibbonHost(container.Resolve<IRibbonService>());
+            service = container.Resolve<ISlickScheduleService>();
             outlook.Items.Add(mail);
         }
 
@@ -59,6 +62,11 @@ namespace SlickSchedule.Tests
             var foundDates = (string)appointment.UserProperties.Cast<UserProperty>().Single(p => p.Name == "ss:FoundDates").Value;
             Assert.Equal(2, foundDates.Split(',').Length);
             Assert.Same(appointment, outlook.HostInspectors.List.Last().CurrentItem);
+
+            // An appointment selected beside the mail is skipped, and the mail is still scheduled.
+            var explorer = SelectMail();
+            ((HostExplorer)ComProxy.Target(explorer)).Selection = new HostSelection(new object[] { appointment, mail });
+            Assert.NotSame(appointment, Click<HostAppointment>(Explorer, "SlickScheduleExplorerButton", explorer));
         }
 
         [Fact]
@@ -94,6 +102,12 @@ namespace SlickSchedule.Tests
             Assert.Equal("Call supplier", appointment.Subject);
             Assert.InRange(appointment.Start, DateTime.Now.AddMinutes(-1), DateTime.Now);
             Assert.Empty(appointment.Attachments);
+
+            // A task from text with no source mail is named by the first line as well.
+            service.ExecuteScheduling(Clipboard.GetText(), null, TargetOutlookAsset.Task);
+            var task = outlook.Items.OfType<HostTask>().Last();
+            Assert.Equal("Call supplier", task.Subject);
+            Assert.Equal(Clipboard.GetText(), task.Body);
         }
 
         [Fact]

@@ -117,10 +117,14 @@ namespace Jalvefen.Outlook.Modules.SlickSchedule.Ribbons
                 if (control.Context is Selection)
                 {
                     Selection selection = control.Context as Selection;
-                    // Outlook collections are 1-based, so this takes the first selected item.
-                    MailItem item = selection[1];
+                    // Outlook collections are 1-based, so this takes the first selected item; any
+                    // other item type than a mail results in no action.
+                    MailItem item = selection[1] as MailItem;
 
-                    slickScheduleService.ExecuteScheduling(item.Body, item, targetAssetType);
+                    if (item != null)
+                    {
+                        slickScheduleService.ExecuteScheduling(item.Body, item, targetAssetType);
+                    }
                 }
                 else if (control.Context is Inspector)
                 {
@@ -150,8 +154,8 @@ namespace Jalvefen.Outlook.Modules.SlickSchedule.Ribbons
                     if (explorer.Selection.Count > 0)
                     {
                         // Each selected mail gets its own ExecuteScheduling call, so selecting
-                        // three messages opens three new items.
-                        foreach (MailItem item in explorer.Selection)
+                        // three messages opens three new items. Other selected items are skipped.
+                        foreach (MailItem item in explorer.Selection.OfType<MailItem>())
                         {
                             slickScheduleService.ExecuteScheduling(item.Body, item, targetAssetType);
                         }

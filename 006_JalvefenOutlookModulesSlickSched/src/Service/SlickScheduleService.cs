@@ -139,21 +139,30 @@ namespace Jalvefen.Outlook.Modules.SlickSchedule.Service
 
             newTask.UserProperties.Add("ss:FoundDates", OlUserPropertyType.olText).Value =
                 string.Join(",", dateFinder.TopHits.ToArray());
-            newTask.Subject = mailItem.Subject;
+            // Without a source mail, as on the clipboard path, the subject is the first line of the
+            // text, as for an appointment.
+            newTask.Subject = mailItem == null ? body.Split(new string[] { Environment.NewLine }, StringSplitOptions.None)[0] : mailItem.Subject;
             newTask.StartDate = DateTime.Now;
             // Due date and reminder are clamped to the present. A top date three days past yields
             // DateTime.Now for both, while a future one is used as is.
             newTask.DueDate = (topDate < DateTime.Now) ? DateTime.Now : topDate;
             newTask.ReminderSet = true;
             newTask.ReminderTime = (topDate < DateTime.Now) ? DateTime.Now : topDate;
-            newTask.Body = string.Format("From: {0}\r\nDate: {1}\r\nTo: {2}\r\nSubject: {3}\r\n\r\n{4}",
-                                          mailItem.SenderEmailAddress,
-                                          mailItem.SentOn,
-                                          GetTo(mailItem),
-                                          mailItem.Subject,
-                                          body);
+            if (mailItem == null)
+            {
+                newTask.Body = body;
+            }
+            else
+            {
+                newTask.Body = string.Format("From: {0}\r\nDate: {1}\r\nTo: {2}\r\nSubject: {3}\r\n\r\n{4}",
+                                              mailItem.SenderEmailAddress,
+                                              mailItem.SentOn,
+                                              GetTo(mailItem),
+                                              mailItem.Subject,
+                                              body);
 
-            newTask.Attachments.Add(mailItem, OlAttachmentType.olEmbeddeditem, 1, "Original Message");
+                newTask.Attachments.Add(mailItem, OlAttachmentType.olEmbeddeditem, 1, "Original Message");
+            }
 
             newTask.Display();
 

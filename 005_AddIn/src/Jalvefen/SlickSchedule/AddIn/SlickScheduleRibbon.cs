@@ -471,7 +471,10 @@ namespace Jalvefen.SlickSchedule.AddIn
                 var selection = control.Context as Selection;
 
                 var item = selection[1] as MailItem;
-                ExecuteSlickScheduling(item.Body, item, asset );
+                if (item != null)
+                {
+                    ExecuteSlickScheduling(item.Body, item, asset );
+                }
 
                 break;
             }
@@ -502,11 +505,11 @@ namespace Jalvefen.SlickSchedule.AddIn
                 var explorer = control.Context as Explorer;
                 var itemExecuted = false;
 
-                // itemExecuted stays false when nothing is selected, and the prompt below is shown
+                // itemExecuted stays false when no mail is selected, and the prompt below is shown
                 // instead.
                 while (explorer.Selection.Count > 0)
                 {
-                    foreach (MailItem mailItem in explorer.Selection)
+                    foreach (MailItem mailItem in explorer.Selection.OfType<MailItem>())
                     {
                         ExecuteSlickScheduling(mailItem.Body, mailItem, asset);
                         itemExecuted = true;

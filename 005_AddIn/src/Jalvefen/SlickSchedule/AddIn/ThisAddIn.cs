@@ -128,10 +128,10 @@ namespace Jalvefen.SlickSchedule.AddIn
 
             Window topmostWindow = null;
 
-            // The popped window is handed to ShowWindowModal as this view's owner, and
-            // ShowWindowModal then pushes the new view. So only the newest modal stays on the
-            // stack, and an empty stack leaves the owner null.
-            modalWindowStack.TryPop(out topmostWindow);
+            // The topmost open modal is handed to ShowWindowModal as this view's owner, and
+            // ShowWindowModal then pushes the new view, which its Closed handler pops again. An
+            // empty stack leaves the owner null.
+            modalWindowStack.TryPeek(out topmostWindow);
 
             // Show the view as a modal
             return ShowWindowModal(view, topmostWindow);
