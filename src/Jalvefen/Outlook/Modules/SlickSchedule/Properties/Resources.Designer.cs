@@ -52,7 +52,7 @@ namespace Jalvefen.Outlook.Modules.SlickSchedule.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
-        internal static System.Drawing.Bitmap calendar_small {
+        internal static System.Drawing.Bitmap CalendarSmall {
             get {
                 object obj = ResourceManager.GetObject("CalendarSmall", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
@@ -82,7 +82,7 @@ namespace Jalvefen.Outlook.Modules.SlickSchedule.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
-        internal static System.Drawing.Bitmap sstask_32 {
+        internal static System.Drawing.Bitmap SSTaskSmall {
             get {
                 object obj = ResourceManager.GetObject("SSTaskSmall", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
@@ -92,7 +92,7 @@ namespace Jalvefen.Outlook.Modules.SlickSchedule.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
-        internal static System.Drawing.Bitmap task {
+        internal static System.Drawing.Bitmap Task {
             get {
                 object obj = ResourceManager.GetObject("Task", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));

@@ -70,14 +70,14 @@ namespace Jalvefen.Outlook.Modules.SlickSchedule.Ribbons
 
         /// <summary>
         /// Keys are the image names requested by the ribbon and need not match the resource
-        /// property names; for example, "ss_task_small" returns Resources.sstask_32.
+        /// property names; for example, "ss_task_small" returns Resources.SSTaskSmall.
         /// </summary>
         private static Dictionary<string, Bitmap> imageDictionary = new Dictionary<string, Bitmap>{
                                                                                                         {"ss_large", Resources.ss_large},
                                                                                                         {"ss_small", Resources.ss_small},
-                                                                                                        {"ss_task_small", Resources.sstask_32},
-                                                                                                        {"Task", Resources.task},
-                                                                                                        {"CalendarSmall", Resources.calendar_small},
+                                                                                                        {"ss_task_small", Resources.SSTaskSmall},
+                                                                                                        {"Task", Resources.Task},
+                                                                                                        {"CalendarSmall", Resources.CalendarSmall},
                                                                                                         };
 
         #region RibbonProviderBase Implementation
