@@ -44,8 +44,8 @@ namespace Jalvefen.SlickSchedule.AddIn
             var commonModuleTypeInfo = typeof(CommonModule);
             ModuleCatalog.AddModule(new ModuleInfo(commonModuleTypeInfo.Name, commonModuleTypeInfo.AssemblyQualifiedName));
 
-            var customerSurveyModuleInfo = typeof(SlickScheduleModule);
-            ModuleCatalog.AddModule(new ModuleInfo(customerSurveyModuleInfo.Name, customerSurveyModuleInfo.AssemblyQualifiedName));
+            var slickScheduleModuleInfo = typeof(SlickScheduleModule);
+            ModuleCatalog.AddModule(new ModuleInfo(slickScheduleModuleInfo.Name, slickScheduleModuleInfo.AssemblyQualifiedName));
 
             var radarModuleInfo = typeof(RadarModule);
             ModuleCatalog.AddModule(new ModuleInfo(radarModuleInfo.Name, radarModuleInfo.AssemblyQualifiedName));
