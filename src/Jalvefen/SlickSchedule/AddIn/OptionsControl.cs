@@ -37,7 +37,7 @@ namespace Jalvefen.SlickSchedule.AddIn
         private LinkLabel emailLabel;
         private LinkLabel linkLabel1;
         private Label titleLabel;
-        private CheckBox always_check;
+        private CheckBox alwaysCheck;
         private Button checkForUpdates;
         private Label preReleaseName;
         private FlowLayoutPanel flowLayoutPanel1;
@@ -64,7 +64,7 @@ namespace Jalvefen.SlickSchedule.AddIn
 
         public void Apply()
         {
-            settings.CheckForUpdates = always_check.Checked;
+            settings.CheckForUpdates = alwaysCheck.Checked;
         }
 
         public bool Dirty => dirty;
@@ -88,15 +88,15 @@ namespace Jalvefen.SlickSchedule.AddIn
             {
                 // Detaching the handler while the saved value is loaded keeps the page from
                 // turning dirty before the user touches it.
-                always_check.CheckedChanged -= always_check_CheckedChanged;
-                always_check.Checked = settings.CheckForUpdates;
-                always_check.CheckedChanged += always_check_CheckedChanged;
+                alwaysCheck.CheckedChanged -= alwaysCheck_CheckedChanged;
+                alwaysCheck.Checked = settings.CheckForUpdates;
+                alwaysCheck.CheckedChanged += alwaysCheck_CheckedChanged;
 
                 preReleaseName.Visible = false;
                 return;
             }
 
-            always_check.Visible = false;
+            alwaysCheck.Visible = false;
             checkForUpdates.Visible = false;
             // For example, a release name of beta appears as BETA.
             preReleaseName.Text = runtimeDetails.PreReleaseName.ToUpper();
@@ -117,7 +117,7 @@ namespace Jalvefen.SlickSchedule.AddIn
             }
         }
 
-        private void always_check_CheckedChanged(object sender, System.EventArgs e)
+        private void alwaysCheck_CheckedChanged(object sender, System.EventArgs e)
         {
             dirty = true;
             pageSite.OnStatusChange();
@@ -175,7 +175,7 @@ namespace Jalvefen.SlickSchedule.AddIn
             this.emailLabel = new System.Windows.Forms.LinkLabel();
             this.linkLabel1 = new System.Windows.Forms.LinkLabel();
             this.titleLabel = new System.Windows.Forms.Label();
-            this.always_check = new System.Windows.Forms.CheckBox();
+            this.alwaysCheck = new System.Windows.Forms.CheckBox();
             this.checkForUpdates = new System.Windows.Forms.Button();
             this.preReleaseName = new System.Windows.Forms.Label();
             this.flowLayoutPanel1 = new System.Windows.Forms.FlowLayoutPanel();
@@ -229,17 +229,17 @@ namespace Jalvefen.SlickSchedule.AddIn
             this.titleLabel.TabIndex = 6;
             this.titleLabel.Text = "SlickSchedule for Microsoft Outlook";
             // 
-            // always_check
+            // alwaysCheck
             // 
-            this.always_check.AutoSize = true;
-            this.always_check.Location = new System.Drawing.Point(3, 112);
-            this.always_check.Margin = new System.Windows.Forms.Padding(3, 20, 3, 3);
-            this.always_check.Name = "alwaysCheck";
-            this.always_check.Size = new System.Drawing.Size(255, 27);
-            this.always_check.TabIndex = 7;
-            this.always_check.Text = "check for updates on startup";
-            this.always_check.UseVisualStyleBackColor = true;
-            this.always_check.CheckedChanged += new System.EventHandler(this.always_check_CheckedChanged);
+            this.alwaysCheck.AutoSize = true;
+            this.alwaysCheck.Location = new System.Drawing.Point(3, 112);
+            this.alwaysCheck.Margin = new System.Windows.Forms.Padding(3, 20, 3, 3);
+            this.alwaysCheck.Name = "alwaysCheck";
+            this.alwaysCheck.Size = new System.Drawing.Size(255, 27);
+            this.alwaysCheck.TabIndex = 7;
+            this.alwaysCheck.Text = "check for updates on startup";
+            this.alwaysCheck.UseVisualStyleBackColor = true;
+            this.alwaysCheck.CheckedChanged += new System.EventHandler(this.alwaysCheck_CheckedChanged);
             // 
             // checkForUpdates
             // 
@@ -268,7 +268,7 @@ namespace Jalvefen.SlickSchedule.AddIn
             this.flowLayoutPanel1.Controls.Add(this.label2);
             this.flowLayoutPanel1.Controls.Add(this.linkLabel1);
             this.flowLayoutPanel1.Controls.Add(this.preReleaseName);
-            this.flowLayoutPanel1.Controls.Add(this.always_check);
+            this.flowLayoutPanel1.Controls.Add(this.alwaysCheck);
             this.flowLayoutPanel1.Controls.Add(this.checkForUpdates);
             this.flowLayoutPanel1.FlowDirection = System.Windows.Forms.FlowDirection.TopDown;
             this.flowLayoutPanel1.Location = new System.Drawing.Point(132, 23);
