@@ -185,7 +185,7 @@ namespace Jalvefen.SlickSchedule.AddIn
             // 
             // pictureBox1
             // 
-            this.pictureBox1.Image = global::Jalvefen.SlickSchedule.AddIn.Properties.Resources.LogoMediumImage;
+            this.pictureBox1.Image = global::Jalvefen.SlickSchedule.AddIn.Properties.Resources.logomedium;
             this.pictureBox1.Location = new System.Drawing.Point(26, 23);
             this.pictureBox1.Name = "pictureBox1";
             this.pictureBox1.Size = new System.Drawing.Size(100, 90);

@@ -35,49 +35,49 @@ namespace Jalvefen.SlickSchedule.AddIn.Properties {
             }
         }
 
-        internal static System.Drawing.Icon CalendarIcon {
+        internal static System.Drawing.Icon Calendar {
             get {
                 object obj = ResourceManager.GetObject("Calendar", resourceCulture);
                 return ((System.Drawing.Icon)(obj));
             }
         }
 
-        internal static System.Drawing.Bitmap CalendarSmallImage {
+        internal static System.Drawing.Bitmap CalendarSmall {
             get {
                 object obj = ResourceManager.GetObject("CalendarSmall", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
 
-        internal static System.Drawing.Bitmap LogoMediumImage {
+        internal static System.Drawing.Bitmap logomedium {
             get {
                 object obj = ResourceManager.GetObject("logomedium", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
 
-        internal static System.Drawing.Bitmap AppLargeIcon {
+        internal static System.Drawing.Bitmap ss_large {
             get {
                 object obj = ResourceManager.GetObject("ss_large", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
 
-        internal static System.Drawing.Bitmap AppSmallIcon {
+        internal static System.Drawing.Bitmap ss_small {
             get {
                 object obj = ResourceManager.GetObject("ss_small", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
 
-        internal static System.Drawing.Bitmap TaskSmallIcon {
+        internal static System.Drawing.Bitmap SSTaskSmall {
             get {
                 object obj = ResourceManager.GetObject("SSTaskSmall", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
 
-        internal static System.Drawing.Bitmap TaskIcon {
+        internal static System.Drawing.Bitmap Task {
             get {
                 object obj = ResourceManager.GetObject("Task", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
