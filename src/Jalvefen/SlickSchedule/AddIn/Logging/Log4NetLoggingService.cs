@@ -26,7 +26,7 @@ namespace Jalvefen.SlickSchedule.AddIn.Logging
 
     public class Log4NetLoggingService : IDisposable, ILoggingService
     {
-        private readonly string homeFolder;
+        private readonly string logFolder;
         private IRuntimeDetails runtimeDetails;
 
         public Log4NetLoggingService(IUserProfileService userProfileService, IFileSystem fileSystem, IRuntimeDetails runtimeDetails)
@@ -35,11 +35,11 @@ namespace Jalvefen.SlickSchedule.AddIn.Logging
             if (fileSystem == null) throw new ArgumentNullException("fileSystem");
             if (runtimeDetails == null) throw new ArgumentNullException("runtimeDetails");
 
-            homeFolder = Path.Combine(userProfileService.HomeFolder, "Logs");
+            logFolder = Path.Combine(userProfileService.HomeFolder, "Logs");
 
-            if (!fileSystem.DirectoryExists(homeFolder))
+            if (!fileSystem.DirectoryExists(logFolder))
             {
-                fileSystem.CreateDirectory(homeFolder);
+                fileSystem.CreateDirectory(logFolder);
             }
 
             this.runtimeDetails = runtimeDetails;
@@ -55,7 +55,7 @@ namespace Jalvefen.SlickSchedule.AddIn.Logging
             // at once.
             var rollingFileAppender = new RollingFileAppender()
             {
-                File = Path.Combine(homeFolder, "SlickSchedule-Log.txt"),
+                File = Path.Combine(logFolder, "SlickSchedule-Log.txt"),
                 Name = "RollingFileAppender",
                 MaximumFileSize = "10MB",
                 RollingStyle = RollingFileAppender.RollingMode.Size,
