@@ -31,8 +31,8 @@ namespace Jalvefen.SlickSchedule.AddIn.Diagnostics
             {
                 // Without the assembly attribute the name is an empty string, which the options
                 // page treats as a normal release.
-                var userAttribute = Attribute.GetCustomAttribute(Assembly.GetExecutingAssembly(), typeof(AssemblyPreReleaseAttribute)) as AssemblyPreReleaseAttribute;
-                return userAttribute != null ? userAttribute.ReleaseName : "";
+                var preReleaseAttribute = Attribute.GetCustomAttribute(Assembly.GetExecutingAssembly(), typeof(AssemblyPreReleaseAttribute)) as AssemblyPreReleaseAttribute;
+                return preReleaseAttribute != null ? preReleaseAttribute.ReleaseName : "";
             }
         }
     }
