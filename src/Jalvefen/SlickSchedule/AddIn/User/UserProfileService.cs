@@ -15,8 +15,7 @@ namespace Jalvefen.SlickSchedule.AddIn.User
         {
             get
             {
-                string homeFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "WelvaTor", "SlickSchedule");
-                return homeFolder;
+                return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "WelvaTor", "SlickSchedule");
             }
         }
     }
