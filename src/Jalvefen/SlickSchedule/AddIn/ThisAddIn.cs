@@ -205,8 +205,8 @@ namespace Jalvefen.SlickSchedule.AddIn
             // handle through WindowInteropHelper, so the dialog stays modal over Outlook.
             if (ownerWindow == null)
             {
-                System.Windows.Interop.WindowInteropHelper h = new System.Windows.Interop.WindowInteropHelper(view);
-                h.Owner = System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle;
+                System.Windows.Interop.WindowInteropHelper interopHelper = new System.Windows.Interop.WindowInteropHelper(view);
+                interopHelper.Owner = System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle;
 
                 view.WindowStartupLocation = WindowStartupLocation.Manual;
 
@@ -222,7 +222,7 @@ namespace Jalvefen.SlickSchedule.AddIn
             }
 
             // The view is pushed just before showing, so a nested ShowModelModal called while this
-            // dialog is open pops it and uses it as the owner.
+            // dialog is open peeks it and uses it as the owner.
             modalWindowStack.Push(view);
 
             // Show the view as a modal
