@@ -57,7 +57,7 @@ internal sealed class Globals
         }
     }
 
-    internal static OutlookRibbonCollection RibbonProvider
+    internal static OutlookRibbonCollection Ribbons
     {
         get
         {
