@@ -237,8 +237,7 @@ namespace Jalvefen.SlickSchedule.AddIn
 
             while (isDateTime)
             {
-                var currentTask = (control.Context as Inspector).CurrentItem as TaskItem;
-                var taskItem = currentTask;
+                var taskItem = (control.Context as Inspector).CurrentItem as TaskItem;
 
                 while (taskItem != null)
                 {
@@ -274,8 +273,7 @@ namespace Jalvefen.SlickSchedule.AddIn
             while (isDateTime)
             {
                 var currentInspector = control.Context as Inspector;
-                var currentAppointment = currentInspector.CurrentItem as AppointmentItem;
-                var appointmentItem = currentAppointment;
+                var appointmentItem = currentInspector.CurrentItem as AppointmentItem;
 
                 while (appointmentItem != null)
                 {   
