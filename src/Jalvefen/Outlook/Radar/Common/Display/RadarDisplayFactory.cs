@@ -61,9 +61,9 @@ namespace Jalvefen.Outlook.Radar.Common.Display
             _container = container;
             // Every registered factory may add its own types to the shared container; this runs
             // only after _container is set, since GetFactories depends on it.
-            foreach (var f in GetFactories())
+            foreach (var factory in GetFactories())
             {
-                f.ConfigureContainer(container);
+                factory.ConfigureContainer(container);
             }
         }
         /// <summary>
