@@ -55,20 +55,20 @@ namespace Jalvefen.Outlook.Radar.BlinkOne.Hardware
         /// falls back to a fixed default colour instead of failing.
         /// </summary>
         private Blink1Preset buildBlink1Preset( BlinkOneDevicePreset preset ){
-            IColorProcessor cp = null;
+            IColorProcessor colorProcessor = null;
             if (preset.Color.StartsWith("#")){
-                cp = new HtmlHexadecimal(preset.Color);
+                colorProcessor = new HtmlHexadecimal(preset.Color);
             } else {
                 string hex = "#E84A27";
                 var fieldInfo = typeof(HtmlColorName).GetField(preset.Color, BindingFlags.Public | BindingFlags.Static | BindingFlags.IgnoreCase);
                 if (fieldInfo != null){
                     hex = (String)fieldInfo.GetRawConstantValue();
                 }
-                cp = new HtmlHexadecimal(hex);
+                colorProcessor = new HtmlHexadecimal(hex);
             }
             // The cast to UInt16 wraps silently, so durations above 65535, and negative ones such
             // as int.MinValue, become other values.
-            return new Blink1Preset((UInt16)preset.Milliseconds, cp);
+            return new Blink1Preset((UInt16)preset.Milliseconds, colorProcessor);
         }
 
         private void playImpl( object data ){
