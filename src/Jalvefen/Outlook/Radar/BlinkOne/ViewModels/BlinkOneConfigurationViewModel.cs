@@ -137,9 +137,9 @@ namespace Jalvefen.Outlook.Radar.BlinkOne.ViewModels
 
         private void buildTransitions(){
             foreach( var item in this.model.Pattern ){
-                var tVM = this.vmFactory.CreateViewModel(item);
-                this.subscribeToViewModel(tVM);
-                this.Transitions.Add(tVM);
+                var viewModel = this.vmFactory.CreateViewModel(item);
+                this.subscribeToViewModel(viewModel);
+                this.Transitions.Add(viewModel);
             }
             // Hooked after the initial fill, so loading existing presets is not mirrored back into
             // the model.
