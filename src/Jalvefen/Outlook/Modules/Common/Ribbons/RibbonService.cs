@@ -76,7 +76,7 @@ namespace Jalvefen.Outlook.Modules.Common.Ribbons
       ns = @"http://schemas.microsoft.com/office/2009/07/customui";
       mrRibbonTemplate = ribbonTemplate;
       mrOutlookAdapter = outlookAdapter;
-      mrOutlookAdapter.Initialized += sAdapter_Initialized;
+      mrOutlookAdapter.Initialized += OutlookAdapter_Initialized;
     }
 
 
@@ -89,40 +89,40 @@ namespace Jalvefen.Outlook.Modules.Common.Ribbons
     /// <summary>
     /// Every explorer, open now or later, and every inspector's close refresh the ribbons.
     /// </summary>
-    void sAdapter_Initialized(object sender, OutlookInitializedEventArgs e)
+    void OutlookAdapter_Initialized(object sender, OutlookInitializedEventArgs e)
     {
       var application = mrOutlookAdapter.Application;
-      application.Explorers.NewExplorer += sAdapter_NewExplorer;
+      application.Explorers.NewExplorer += Explorers_NewExplorer;
       foreach (Explorer explorer in application.Explorers)
       {
         AttachExplorer(explorer);
       }
       application.Inspectors.NewInspector += inspector =>
-        ((InspectorEvents_10_Event)inspector).Close += () => sAdapter_Close(inspector);
+        ((InspectorEvents_10_Event)inspector).Close += () => Inspector_Close(inspector);
     }
 
     void AttachExplorer(Explorer explorer)
     {
-      ((ExplorerEvents_10_Event)explorer).Close += sExplorer_Close;
-      ((ExplorerEvents_10_Event)explorer).InlineResponse += item => sAdapter_InlineResponse(item as Inspector);
+      ((ExplorerEvents_10_Event)explorer).Close += Explorer_Close;
+      ((ExplorerEvents_10_Event)explorer).InlineResponse += item => Explorer_InlineResponse(item as Inspector);
     }
 
-    void sExplorer_Close()
+    void Explorer_Close()
     {
       RefreshAllRibbons();
     }
 
-    void sAdapter_Close(object item)
+    void Inspector_Close(object inspector)
     {
       RefreshAllRibbons();
     }
 
-    void sAdapter_NewExplorer(Explorer Explorer)
+    void Explorers_NewExplorer(Explorer explorer)
     {
-      AttachExplorer(Explorer);
+      AttachExplorer(explorer);
     }
 
-    void sAdapter_InlineResponse(Inspector Item)
+    void Explorer_InlineResponse(Inspector inspector)
     {
       RefreshAllRibbons();
     }
