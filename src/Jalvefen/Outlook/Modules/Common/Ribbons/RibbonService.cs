@@ -262,12 +262,10 @@ namespace Jalvefen.Outlook.Modules.Common.Ribbons
           pBaseRibbonElement.Add( new XElement(ns + "tabs"));
         }
 
-        // The variable names are swapped relative to their contents; MergeTabs receives the
-        // provider tabs first and the base tabs second.
-        var providerTabs = pBaseRibbonElement.Element(ns + "tabs");
-        var baseTabs = pProviderRibbonElement.Element(ns + "tabs");
+        var baseTabs = pBaseRibbonElement.Element(ns + "tabs");
+        var providerTabs = pProviderRibbonElement.Element(ns + "tabs");
 
-        MergeTabs(prProvider, baseTabs, providerTabs);
+        MergeTabs(prProvider, providerTabs, baseTabs);
 
       }
 
@@ -278,10 +276,10 @@ namespace Jalvefen.Outlook.Modules.Common.Ribbons
           pBaseRibbonElement.Add(new XElement(ns + "contextualTabs"));
         }
 
-        var providerContextualTabs = pBaseRibbonElement.Element(ns + "contextualTabs");
-        var baseContextualTabs = pProviderRibbonElement.Element(ns + "contextualTabs");
+        var baseContextualTabs = pBaseRibbonElement.Element(ns + "contextualTabs");
+        var providerContextualTabs = pProviderRibbonElement.Element(ns + "contextualTabs");
 
-        MergeContextualTabs(prProvider, baseContextualTabs, providerContextualTabs);
+        MergeContextualTabs(prProvider, providerContextualTabs, baseContextualTabs);
       }
 
 
