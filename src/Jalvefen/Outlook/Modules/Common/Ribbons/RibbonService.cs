@@ -439,9 +439,7 @@ namespace Jalvefen.Outlook.Modules.Common.Ribbons
         {
           if (ribbonProvider.CanProvideImage(imageName))
           {
-            var image = ribbonProvider.GetRibbonImage(imageName);
-
-            return image;
+            return ribbonProvider.GetRibbonImage(imageName);
           }
         }
         catch
