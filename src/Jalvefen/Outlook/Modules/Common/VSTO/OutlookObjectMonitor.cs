@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Jalvefen.SlickSchedule.Common.Outlook;
-using ComumOutlook=Jalvefen.SlickSchedule.Common.Outlook;
 
 namespace Jalvefen.Outlook.Modules.Common.VSTO
 {
