@@ -300,11 +300,10 @@ namespace Jalvefen.Outlook.Modules.Common.Ribbons
         {
           if (tab.Attribute(idAttr) != null)
           {
-            var tempIdAttr = idAttr;
-            var tabId = tab.Attribute(tempIdAttr).Value;
+            var tabId = tab.Attribute(idAttr).Value;
             
             var baseTab = pBaseTabs.Elements(ns + "tab")
-              .Where(f => f.Attribute(tempIdAttr)?.Value == tabId).FirstOrDefault();
+              .Where(f => f.Attribute(idAttr)?.Value == tabId).FirstOrDefault();
 
             if (baseTab != null)
             {
@@ -329,11 +328,10 @@ namespace Jalvefen.Outlook.Modules.Common.Ribbons
         {
           if (providerGroup.Attribute(idAttr) != null)
           {
-            var tempIdAttr = idAttr;
-            var groupId = providerGroup.Attribute(tempIdAttr).Value;
+            var groupId = providerGroup.Attribute(idAttr).Value;
 
             var baseGroup = pBaseTab.Elements(ns + "group")
-              .Where(f => f.Attribute(tempIdAttr)?.Value == groupId).FirstOrDefault();
+              .Where(f => f.Attribute(idAttr)?.Value == groupId).FirstOrDefault();
 
             if (baseGroup != null)
             {
@@ -362,11 +360,10 @@ namespace Jalvefen.Outlook.Modules.Common.Ribbons
         {
           if (control.Attribute(idAttr) != null)
           {
-            var tempIdAttr = idAttr;
-            var controlId = control.Attribute(tempIdAttr).Value;
+            var controlId = control.Attribute(idAttr).Value;
 
             var baseControl = pBaseGroup.Elements()
-              .Where(f => f.Attribute(tempIdAttr)?.Value == controlId).FirstOrDefault();
+              .Where(f => f.Attribute(idAttr)?.Value == controlId).FirstOrDefault();
 
             if (baseControl == null)
             {
@@ -389,11 +386,10 @@ namespace Jalvefen.Outlook.Modules.Common.Ribbons
         {
           if (tabSet.Attribute(idAttr) != null)
           {
-            var tempIdAttr = idAttr;
-            var tabSetId = tabSet.Attribute(tempIdAttr).Value;
+            var tabSetId = tabSet.Attribute(idAttr).Value;
 
             var baseTabSet = pBaseContextualTabs.Elements()
-              .Where(f => f.Attribute(tempIdAttr)?.Value == tabSetId).FirstOrDefault();
+              .Where(f => f.Attribute(idAttr)?.Value == tabSetId).FirstOrDefault();
 
             if (baseTabSet != null)
             {
