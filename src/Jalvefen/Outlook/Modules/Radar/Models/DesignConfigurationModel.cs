@@ -63,16 +63,16 @@ namespace Jalvefen.Outlook.Modules.Radar.Models
                 }
 
                 var guiRule = GetGuiRule(rule);
-                AddTriggageToGuiRule(guiRule, rule);
+                AddTriggerToGuiRule(guiRule, rule);
             }
         }
 
-        private void AddTriggageToGuiRule(DesignRuleModel guiRule, RadarRule rule)
+        private void AddTriggerToGuiRule(DesignRuleModel guiRule, RadarRule rule)
         {
             var trigger = new DesignTriggerModel();
             // This throws if GetRadarDisplay returns null for a stored display id.
-            var factory = this.mRadarService.GetRadarDisplay(rule.DisplayId);
-            trigger.DisplayConfiguration = rule.GetConfiguration(factory.Factory);
+            var display = this.mRadarService.GetRadarDisplay(rule.DisplayId);
+            trigger.DisplayConfiguration = rule.GetConfiguration(display.Factory);
             trigger.LeadTime = rule.LeadTime;
             guiRule.Triggers.Add(trigger);
         }
@@ -97,8 +97,8 @@ namespace Jalvefen.Outlook.Modules.Radar.Models
         private void AddDefaultTrigger(RadarRule rule)
         {
             var trigger = new DesignTriggerModel();
-            var factory = this.mRadarService.GetRadarDisplay(rule.DisplayId);
-            trigger.DisplayConfiguration = rule.GetConfiguration(factory.Factory);
+            var display = this.mRadarService.GetRadarDisplay(rule.DisplayId);
+            trigger.DisplayConfiguration = rule.GetConfiguration(display.Factory);
             trigger.LeadTime = rule.LeadTime;
             this.DefaultRule.Triggers.Add(trigger);
         }
