@@ -7,7 +7,7 @@ namespace Jalvefen.Outlook.Modules.Radar.Timers
         /// <summary>
         /// The given action is what runs when the duration has elapsed.
         /// </summary>
-        void Start(TimeSpan duration, Action triggerActio);
+        void Start(TimeSpan duration, Action triggerAction);
 
         void Cancel();
     }
