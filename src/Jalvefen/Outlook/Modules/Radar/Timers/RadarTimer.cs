@@ -36,13 +36,13 @@ namespace Jalvefen.Outlook.Modules.Radar.Timers
             {
 
                 // Ensure that this timer is valid (it has not been canceled).
-                TimerTickUserData ttud = userData as TimerTickUserData;
+                TimerTickUserData tickData = userData as TimerTickUserData;
                 // A callback whose version is older than the current counter belongs to a
                 // cancelled or replaced timer, so it is ignored.
-                if (ttud != null && ttud.Version == this.version)
+                if (tickData != null && tickData.Version == this.version)
                 {
                     // The timer has expired. Call the trigger action.
-                    ttud.TriggerAction?.Invoke();
+                    tickData.TriggerAction?.Invoke();
                 }
             }
         }
@@ -60,27 +60,27 @@ namespace Jalvefen.Outlook.Modules.Radar.Timers
                 // version counter.
                 Interlocked.Increment(ref this.version);
 
-                TimerTickUserData ticktud = new TimerTickUserData();
-                ticktud.Version = version;
-                ticktud.TriggerAction = triggerAction;
+                TimerTickUserData tickData = new TimerTickUserData();
+                tickData.Version = version;
+                tickData.TriggerAction = triggerAction;
 
                 // The cast to int overflows for durations longer than about 24.8 days;
                 // Timeout.Infinite as the period makes the timer fire only once. A negative
                 // duration (a time already passed) fires at once: Timer would take -1 as never
                 // and throw for anything lower.
-                m_timer = new Timer(OnTimerExpired, ticktud, Math.Max(0, (int)duration.TotalMilliseconds), Timeout.Infinite);
+                m_timer = new Timer(OnTimerExpired, tickData, Math.Max(0, (int)duration.TotalMilliseconds), Timeout.Infinite);
             }
         }
 
         private class TimerTickUserData
         {
-            int m_iVersion;
+            int m_version;
             Action m_triggerAction;
 
             public int Version
             {
-                get { return m_iVersion; }
-                set { m_iVersion = value; }
+                get { return m_version; }
+                set { m_version = value; }
             }
 
             public Action TriggerAction
