@@ -29,8 +29,8 @@ namespace Jalvefen.Outlook.Modules.Radar.ViewModels
 
         public DelegateCommand AddDesignRuleCommand
         {
-            get { return m_AddDesignRulesCommand; }
-            private set { m_AddDesignRulesCommand = value; }
+            get { return m_AddDesignRuleCommand; }
+            private set { m_AddDesignRuleCommand = value; }
         }
 
         public DelegateCommand<IViewModel<DesignRuleModel>> RemoveDesignRuleCommand
@@ -72,7 +72,7 @@ namespace Jalvefen.Outlook.Modules.Radar.ViewModels
         private IRadarRuleRepository m_ruleRepository;
         private DelegateCommand m_AcceptCommand;
         private DelegateCommand m_CancelCommand;
-        private DelegateCommand m_AddDesignRulesCommand;
+        private DelegateCommand m_AddDesignRuleCommand;
         private DelegateCommand<IViewModel<DesignRuleModel>> m_RemoveDesignRuleCommand;
         private DesignConfigurationModel m_Model;
         private IViewModelFactory m_factory;
