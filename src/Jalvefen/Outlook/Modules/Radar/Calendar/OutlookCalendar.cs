@@ -155,10 +155,10 @@ namespace Jalvefen.Outlook.Modules.Radar.Calendar
 
                 foreach (var item in restrictedItems)
                 {
-                    var a = item as AppointmentItem;
-                    _logger.Debug(string.Format("Calendar {0} - found appointment {1} at {2}", Name, a.Subject, a.Start));
+                    var appointment = item as AppointmentItem;
+                    _logger.Debug(string.Format("Calendar {0} - found appointment {1} at {2}", Name, appointment.Subject, appointment.Start));
 
-                    _appointments.Add(new OutlookAppointment(this, a));
+                    _appointments.Add(new OutlookAppointment(this, appointment));
                 }
             }
         }
