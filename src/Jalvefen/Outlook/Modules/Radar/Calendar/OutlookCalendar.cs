@@ -142,7 +142,7 @@ namespace Jalvefen.Outlook.Modules.Radar.Calendar
             {
                 _appointments.Clear();
 
-                var folderItems = (_Items)_mapiFolder.Items;
+                var folderItems = _mapiFolder.Items;
                 folderItems.IncludeRecurrences = true;
                 folderItems.Sort("[Start]");
 
