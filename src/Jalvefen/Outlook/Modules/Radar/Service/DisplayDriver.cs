@@ -183,11 +183,11 @@ namespace Jalvefen.Outlook.Modules.Radar.Service
       this.lastTransition = transition;
       if (transition.Show)
       {
-        var rdf = this.Display.Factory;
-        if (rdf != null)
+        var factory = this.Display.Factory;
+        if (factory != null)
         {
           logger.Debug($"Activating display {this.display.Id}");
-          display.Activate(transition.Rule.GetConfiguration(rdf));
+          display.Activate(transition.Rule.GetConfiguration(factory));
           return;
         }
 
