@@ -98,9 +98,9 @@ namespace Jalvefen.Outlook.Modules.Radar.Service
         return display;
       }
 
-      // The fallback uses the display of the first default rule, and dId may be null.
-      var dId = ruleRepository.GetRules(true).FirstOrDefault()?.DisplayId;
-      return RadarDisplayFactory.DetachedDisplayFactory.GetDisplay(dId);
+      // The fallback uses the display of the first default rule, and displayId may be null.
+      var displayId = ruleRepository.GetRules(true).FirstOrDefault()?.DisplayId;
+      return RadarDisplayFactory.DetachedDisplayFactory.GetDisplay(displayId);
     }
 
     public IRadarDisplay GetRadarDisplay(string displayId)
@@ -108,12 +108,12 @@ namespace Jalvefen.Outlook.Modules.Radar.Service
       IRadarDisplay display = null;
       if(!displays.TryGetValue(displayId, out display))
       {
-        var dFactory = RadarDisplayFactory.DetachedDisplayFactory;
-        if (dFactory == null)
+        var detachedFactory = RadarDisplayFactory.DetachedDisplayFactory;
+        if (detachedFactory == null)
         {
           throw new InvalidOperationException("RadarDisplayFactory.DetachedDisplayFactory returned null");
         }
-        display = dFactory.GetDisplay(displayId);
+        display = detachedFactory.GetDisplay(displayId);
       }
       return display;
     }
@@ -126,20 +126,20 @@ namespace Jalvefen.Outlook.Modules.Radar.Service
       {
         foreach (var displayId in factory.GetDisplayIds())
         {
-          var disp = factory.GetDisplay(displayId);
-          if (disp != null)
+          var display = factory.GetDisplay(displayId);
+          if (display != null)
           {
             // A later factory reporting the same id replaces both the display and the driver.
-            displays[displayId] = disp;
-            displayDrivers[displayId] = driverFactory.CreateDisplayDriver(disp);
+            displays[displayId] = display;
+            displayDrivers[displayId] = driverFactory.CreateDisplayDriver(display);
           }
         }
       }
 
-      foreach (var dId in displays.Keys)
+      foreach (var displayId in displays.Keys)
       {
-        var disp = displays[dId];
-        logger.Debug($"Loaded radar display with Id = {disp.Id}, Type = {disp.GetType().ToString()}");
+        var display = displays[displayId];
+        logger.Debug($"Loaded radar display with Id = {display.Id}, Type = {display.GetType().ToString()}");
       }
     }
 
